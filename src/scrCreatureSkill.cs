@@ -1,0 +1,17 @@
+using System.Data;
+using Assets.Scripts;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class scrCreatureSkill : MonoBehaviour
+{
+    private DataRow drInfo;
+
+    void Start()
+    {
+    }
+
+    void LateUpdate()
+    {
+    }
+}
