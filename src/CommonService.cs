@@ -24,6 +24,9 @@ public class GeneWebservice : System.Web.Services.Protocols.SoapHttpClientProtoc
     public GeneWebservice()
     {
         this.Url = "http://203.0.113.10:50004/GeneWebservice.asmx";
+        if (!string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("GENE_SERVICE_URL"))) {
+            this.Url = System.Environment.GetEnvironmentVariable("GENE_SERVICE_URL");
+        }
     }
 
     /// <remarks/>
@@ -146,6 +149,50 @@ public class HelloWorldCompletedEventArgs : System.ComponentModel.AsyncCompleted
         get {
             this.RaiseExceptionIfNecessary();
             return ((string)(this.results[0]));
+        }
+    }
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "0.0.0.0")]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+public class wsCallStoredProcedure01CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+
+    private object[] results;
+
+    internal wsCallStoredProcedure01CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+            base(exception, cancelled, userState) {
+        this.results = results;
+    }
+
+    /// <remarks/>
+    public System.Data.DataSet Result {
+        get {
+            this.RaiseExceptionIfNecessary();
+            return ((System.Data.DataSet)(this.results[0]));
+        }
+    }
+}
+
+/// <remarks/>
+[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "0.0.0.0")]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+public class wsSP_COMLOGIN_S02CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+
+    private object[] results;
+
+    internal wsSP_COMLOGIN_S02CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+            base(exception, cancelled, userState) {
+        this.results = results;
+    }
+
+    /// <remarks/>
+    public System.Data.DataSet Result {
+        get {
+            this.RaiseExceptionIfNecessary();
+            return ((System.Data.DataSet)(this.results[0]));
         }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class clsDb : MonoBehaviour
 {
-    public DataSet CallProcedure(string strProcedureName, string[] strParamAndValue)
+    public DataSet CallProcedure(string strProcedureName, params string[] strParamAndValue)
     {
         DataSet dataReturn = new DataSet();
 

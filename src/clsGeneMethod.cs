@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Data;
-using UnityEngine.Networking;
 using System;
 using System.IO.Compression;
 using System.Security.Cryptography;

@@ -125,7 +125,7 @@ public class scrBattleLine : MonoBehaviour
 
                 _clsUtill.BindSpriteCreature(gePlayer
                                             , drPlayer["CREATUREIMGINDEX"].ToString()
-                                            , drPlayer["CREATUREGROUPCODE"].ToString());
+                                            , drPlayer["CREATUREGROUPCODE"].ToString(), 1.0f);
 
                 gePlayer.AddComponent<PolygonCollider2D>();
                 gePlayer.AddComponent<CircleCollider2D>();
@@ -175,7 +175,7 @@ public class scrBattleLine : MonoBehaviour
                 gePlayer.layer = 8;
                 _clsUtill.BindSpriteCreature(gePlayer
                                             , drEnemy["CREATUREIMGINDEX"].ToString()
-                                            , drEnemy["CREATUREGROUPCODE"].ToString());
+                                            , drEnemy["CREATUREGROUPCODE"].ToString(), 1.0f);
                 gePlayer.GetComponent<SpriteRenderer>().sortingLayerName = "Enemy";
 
                 gePlayer.AddComponent<PolygonCollider2D>();
@@ -446,7 +446,7 @@ public class scrBattleLine : MonoBehaviour
             if (Input.GetKeyUp(KeyCode.Escape))
             {
                 this.ModalPanel.MessageBox(null, string.Empty, "대전을 종료하시겠습니까?\r\n종료시 패배하며 상대방 승점이 올라갑니다."
-                                                        , () => MessageBoxBattleYes(), () => MessageBoxNo());
+                                                        , () => MessageBoxBattleYes(), () => MessageBoxNo(), null, null, false, "YesNo");
             }
         }
     }

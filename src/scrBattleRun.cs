@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Data;
-using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 

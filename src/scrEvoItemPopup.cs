@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 
 public class scrEvoItemPopup : MonoBehaviour
 {

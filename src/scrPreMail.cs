@@ -4,7 +4,6 @@ using System.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Toast;
 
 public class scrPreMail : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Data;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Networking;
 
 public class scrSelectCreaturePopup : MonoBehaviour
 {
