@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,7 +37,7 @@ public static class UnityPlayer
     }
 
     /// <summary>Runs one command; false ends the player.</summary>
-    static bool Command(string line)
+    public static bool Command(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         string verb = words[0].ToLowerInvariant();
@@ -45,7 +46,7 @@ public static class UnityPlayer
             case "quit":
                 return false;
             case "show":
-                Show();
+                Console.Write(Screen());
                 return true;
             case "wait":
                 Run(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
@@ -78,7 +79,8 @@ public static class UnityPlayer
         return true;
     }
 
-    static void Run(double seconds)
+    /// <summary>Runs frames, about 60 a second, for that long (one frame at least).</summary>
+    public static void Run(double seconds)
     {
         Stopwatch watch = Stopwatch.StartNew();
         do
@@ -108,7 +110,7 @@ public static class UnityPlayer
     }
 
     /// <summary>NAME, or NAME#N for the N-th active object of that name.</summary>
-    static GameObject Named(string reference)
+    public static GameObject Named(string reference)
     {
         string name = reference;
         int index = 1;
@@ -120,21 +122,23 @@ public static class UnityPlayer
         return found[index - 1];
     }
 
-    static void Show()
+    /// <summary>The screen: the active scene and every active Text and InputField with its text.</summary>
+    public static string Screen()
     {
-        Console.WriteLine("== " + SceneManager.GetActiveScene().name + " ==");
+        StringBuilder screen = new StringBuilder("== " + SceneManager.GetActiveScene().name + " ==\n");
         foreach (GameObject o in Tree())
         {
             foreach (Component c in o.GetComponents<Component>())
             {
-                if (c is Text && ((Text)c).enabled) Print(o.name, ((Text)c).text);
-                else if (c is InputField) Print(o.name + " [입력]", ((InputField)c).text);
+                if (c is Text && ((Text)c).enabled) Print(screen, o.name, ((Text)c).text);
+                else if (c is InputField) Print(screen, o.name + " [입력]", ((InputField)c).text);
             }
         }
+        return screen.ToString();
     }
 
-    static void Print(string name, string text)
+    static void Print(StringBuilder screen, string name, string text)
     {
-        Console.WriteLine(name + ": " + (text ?? string.Empty).Replace("\r\n", "\n").Replace("\n", "\n    "));
+        screen.Append(name + ": " + (text ?? string.Empty).Replace("\r\n", "\n").Replace("\n", "\n    ") + "\n");
     }
 }
