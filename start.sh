@@ -4,11 +4,12 @@
 # Usage: ./start.sh [firstScene]   (commands are read from standard input; see README.md)
 set -e
 cd "$(dirname "$0")"
-dotnet build Game.sln -v q -nologo > /tmp/game-build.log 2>&1 || { cat /tmp/game-build.log; exit 1; }
+LOGS=$(mktemp -d)
+dotnet build Game.sln -v q -nologo > "$LOGS/build.log" 2>&1 || { cat "$LOGS/build.log"; exit 1; }
 PORT=${GENE_PORT:-50004}
-mono stubs/GeneServer/bin/Debug/net48/GeneServer.exe 127.0.0.1 "$PORT" > /tmp/gene-server.log 2>&1 &
+mono stubs/GeneServer/bin/Debug/net48/GeneServer.exe 127.0.0.1 "$PORT" > "$LOGS/server.log" 2>&1 &
 SERVER=$!
-trap 'kill $SERVER 2>/dev/null' EXIT
-for i in $(seq 50); do grep -q listening /tmp/gene-server.log 2>/dev/null && break; sleep 0.2; done
+trap 'kill $SERVER 2>/dev/null; rm -rf "$LOGS"' EXIT
+for i in $(seq 50); do grep -q listening "$LOGS/server.log" 2>/dev/null && break; sleep 0.2; done
 export GENE_SERVICE_URL="http://127.0.0.1:$PORT/GeneWebservice.asmx"
 mono stubs/UnityPlayer/bin/Debug/net48/UnityPlayer.exe "$@"

@@ -79,11 +79,11 @@ public static class UnityPlayer
         return true;
     }
 
-    /// <summary>Runs frames, about 60 a second, for that long (one frame at least).</summary>
+    /// <summary>Runs frames, about 60 a second, for that long (five frames at least).</summary>
     public static void Run(double seconds)
     {
         Stopwatch watch = Stopwatch.StartNew();
-        do
+        for (int frame = 0; frame < 5 || watch.Elapsed.TotalSeconds < seconds; frame++)
         {
             double start = watch.Elapsed.TotalSeconds;
             PlayerLoop.RunFrame();
@@ -91,7 +91,6 @@ public static class UnityPlayer
             int rest = (int)((FrameSeconds - (watch.Elapsed.TotalSeconds - start)) * 1000);
             if (rest > 0) Thread.Sleep(rest);
         }
-        while (watch.Elapsed.TotalSeconds < seconds);
     }
 
     /// <summary>The active objects in the order of the scene tree.</summary>
