@@ -206,13 +206,13 @@ public partial class GeneServer
     DataSet SP_ucFrmCheck_INSERT_Check(Dictionary<string, string> p)
     {
         string user = p["PS_USERID"];
-        if (CheckedToday(user)) return Fail("오늘은 이미 출석체크를 했습니다.\\r\\n내일 다시 와주세요.");
+        if (CheckedToday(user)) return Fail("오늘은 이미 출석체크를 했습니다. 내일 다시 와주세요.");
         DataRow day = CheckNext(user);
         if (day == null || !Like(Text(day["CHECKCODE"]), p["PS_CHECKCODE"])) return Fail("받을 수 있는 출석 보상이 없습니다.");
         string type = Text(day["INFO_TYPE"]), key = Text(day["INFO_KEY"]);
         AddInfo(user, type, key, Int(day["INFO_VALUE"]));
         AddRow(CheckHistoryTable(), user, day["CHECKTYPE"], day["CHECKCODE"], Today());
-        return Ok(Text(day["CHECKNAME"]) + " 보상: " + MainRewardName(type, key) + " " + Text(day["INFO_VALUE"]));
+        return Ok(MainRewardName(type, key) + " " + Text(day["INFO_VALUE"]) + " 획득");
     }
 
     // T0 = header, T1/T2 = the caller's row and the battle ranking (WIN count), T3/T4 = the caller's best creature and the creature ranking.
