@@ -23,4 +23,36 @@ public class JoinTests
             Assert.Null(game.Message);
         }
     }
+
+    [Fact]
+    public void Join_creates_the_account_and_returns_to_scLogin()
+    {
+        using (Game game = new Game())
+        {
+            game.Start("scLogin");
+            game.Do("send scLogin btnJoin_Click", "type txtUserId alice", "type txtUserName 앨리스", "type inputPass secret", "type inputPassCompare secret", "send scJoin btnJoin_Click");
+
+            Assert.Equal("계정 생성 성공\r\n\r\n불건전한 아이디는 변경될 수 있습니다.", game.Message);
+            game.Do("press okButton");
+            Assert.Equal("scLogin", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("앨리스", game.Sql("EXEC SP_ucLOGIN_check @PS_USERID= 'alice',@PS_USERPW= 'secret'", 2).Rows[0]["USERNAME"].ToString());
+        }
+    }
+
+    [Fact]
+    public void Join_refuses_an_id_or_a_nickname_that_exists_with_the_servers_reason()
+    {
+        using (Game game = new Game())
+        {
+            game.Start("scJoin");
+            game.Do("type txtUserId rival", "type txtUserName 새닉네임", "type inputPass pw", "type inputPassCompare pw", "send scJoin btnJoin_Click");
+            Assert.Equal("계정 생성 실패\r\n이미 사용 중인 아이디입니다.", game.Message);
+
+            game.Do("press okButton", "type txtUserId newbie", "type txtUserName 라이벌", "send scJoin btnJoin_Click");
+            Assert.Equal("계정 생성 실패\r\n이미 사용 중인 닉네임입니다.", game.Message);
+            game.Do("press okButton");
+            Assert.Equal("scJoin", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.NotEqual("@OK", game.Sql("EXEC SP_ucLOGIN_check @PS_USERID= 'newbie',@PS_USERPW= 'pw'").Rows[0]["RTN_CODE"].ToString());
+        }
+    }
 }
