@@ -7,12 +7,6 @@ public class MailShopTests
 {
     static T Row<T>(string reference) where T : Component { return UnityPlayer.Named(reference).GetComponent<T>(); }
 
-    static void LoginRival(Game game)
-    {
-        game.Start("scLogin");
-        game.Do("type infieldUserId rival", "type infieldPass rival123", "send scLogin ClickLogin");
-    }
-
     [Fact]
     public void Mail_shows_its_attachment_and_receiving_it_adds_it_and_removes_the_mail()
     {
@@ -156,12 +150,13 @@ public class MailShopTests
     {
         using (Game game = new Game())
         {
-            LoginRival(game);
+            game.Login("bob");
+            game.Server.State.Tables["USERINFO"].Select("USERID = 'bob' AND INFO_KEY = 'MNY'")[0]["INFO_VALUE"] = "5";
             game.Start("scShop");
             string screen = game.Do("send SHOP01 btnPurchase_Click", "press yesButton");
 
             Assert.Contains("displayText: 구매 실패\n    다이아가 부족합니다. (필요 10)", screen);
-            Assert.Contains("txtUserGold: 3,000", screen);
+            Assert.Contains("txtUserMny: 5", screen);
         }
     }
 
