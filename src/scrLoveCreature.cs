@@ -67,10 +67,6 @@ public class scrLoveCreature : MonoBehaviour {
                 transform.localScale = new Vector3((Math.Abs(transform.localScale.x) * -1), transform.localScale.y, transform.localScale.z);
                 anim.SetBool("Walk", true);
             } else {
-                // Flag 0 keeps a direction only so the vector is set, and the actual stop comes
-                // from the Walk animation being turned off.
-                moveVelocity = Vector3.right;
-
                 anim.SetBool("Walk", false);
             }
 
