@@ -113,7 +113,7 @@ public class scrEgg : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyUp(KeyCode.Escape))
+        if (Input.GetKeyUp(KeyCode.Escape) && !SceneManager.GetSceneByName("scCohesionPopup").isLoaded)
         {
             SceneManager.LoadScene("scMain");
         }
@@ -297,7 +297,7 @@ public class scrEgg : MonoBehaviour
                 txtRemainTime.color = Color.black;
             }
             
-            txtRemainTime.text = _clsUtill.CalcTimeToString(strRemainTime);
+            txtRemainTime.text = _clsUtill.CalcTimeToString(strRemainTime == string.Empty ? "0" : strRemainTime);
         }
         
         
@@ -815,8 +815,8 @@ public class scrEgg : MonoBehaviour
             {
                 //원위치
                 slider.value = slider.value + (Convert.ToInt16(txtMaxPoint.text) - (sliderBase.value + sliderStat.value + sliderRare.value));
-                txtRemainPoint.text = Convert.ToString(Convert.ToInt16(txtMaxPoint.text) - Convert.ToInt16(txtUsePoint.text));
             }
+            txtRemainPoint.text = Convert.ToString(Convert.ToInt16(txtMaxPoint.text) - (sliderBase.value + sliderStat.value + sliderRare.value));
         }
         else
         {

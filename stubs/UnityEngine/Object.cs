@@ -158,13 +158,24 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
+        /// <summary>The T of the object or of an active child; where there is none, a child named after the type is
+        /// laid out with one (as GetComponent adds one).</summary>
         public T GetComponentInChildren<T>()
+        {
+            T found = FindInChildren<T>();
+            if (found != null || typeof(T).IsAbstract || typeof(T).IsInterface) return found;
+            GameObject made = new GameObject(typeof(T).Name);
+            made.transform.SetParent(transform, false);
+            return (T)(object)made.AddComponent(typeof(T));
+        }
+
+        T FindInChildren<T>()
         {
             foreach (Component c in components) if (c is T && !c.destroyed) return (T)(object)c;
             foreach (Transform child in transform)
             {
                 if (!child.gameObject.activeInHierarchy) continue;
-                T found = child.gameObject.GetComponentInChildren<T>();
+                T found = child.gameObject.FindInChildren<T>();
                 if (found != null) return found;
             }
             return default(T);
@@ -179,11 +190,14 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>The active object of that name; where there is none, one is made in the active scene.</summary>
+        /// <summary>The active object of that name; where there is none, one is made in the active scene.
+        /// Else an active object whose name differs only in case: the stand-in names what it lays out after the fields
+        /// ("sliderBase"), where a scene's own object may be named "SliderBase".</summary>
         public static GameObject Find(string name)
         {
             GameObject found = PlayerLoop.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-                ?? PlayerLoop.Objects.FirstOrDefault(g => g.name == name && !g.isAsset);
+                ?? PlayerLoop.Objects.FirstOrDefault(g => g.name == name && !g.isAsset)
+                ?? PlayerLoop.Objects.FirstOrDefault(g => string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase) && g.activeInHierarchy);
             return found ?? new GameObject(name);
         }
 

@@ -55,7 +55,10 @@ public static class UnityPlayer
                 GameObject field = Named(words[1]);
                 string text = words.Length > 2 ? words[2] : string.Empty;
                 InputField input = field.GetComponents<InputField>().FirstOrDefault();
-                if (input != null) input.text = text; else field.GetComponent<Text>().text = text;
+                Slider slider = field.GetComponents<Slider>().FirstOrDefault();
+                if (input != null) input.text = text;
+                else if (slider != null) slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                else field.GetComponent<Text>().text = text;
                 break;
             case "send":
                 Named(words[1]).SendMessage(words[2].Split(' ')[0], words[2].Contains(" ") ? words[2].Substring(words[2].IndexOf(' ') + 1) : null);
