@@ -106,13 +106,13 @@ public class scrDex : UnityEngine.MonoBehaviour {
 			{
 				return;
 			}
-		}else if(strCreatureGroup == string.Empty)
+		}else if(strCreatureGroup == "POKEMON")
 		{
 			if(PContent.childCount > 0)
 			{
 				return;
 			}
-		}else if(strCreatureGroup == string.Empty)
+		}else if(strCreatureGroup == "DIGIMON")
 		{
 			if(DContent.childCount > 0)
 			{
@@ -126,8 +126,7 @@ public class scrDex : UnityEngine.MonoBehaviour {
 
 			_clsUtill.BindIconCreature(goDexCreature, drArrayCreatureIndex[i]);
 
-			// Only the COM group parents its icons and sizes its content; for other groups the new
-			// icons are left unparented.
+			// Each group parents its icons to its own tab's content and sizes that content.
 			if(strCreatureGroup == "COM")
 			{
 				// The height uses eight icons per row plus one spare row and 10 units of spacing.
@@ -135,6 +134,14 @@ public class scrDex : UnityEngine.MonoBehaviour {
 				ComContent.GetComponent<RectTransform>().sizeDelta = new Vector2(ComContent.GetComponent<RectTransform>().sizeDelta.x, 1 + (1 + drArrayCreatureIndex.Length / 8) * (preDexCreature.GetComponent<RectTransform>().sizeDelta.y + 10));
 				goDexCreature.transform.SetParent(ComContent);
 
+			}else if(strCreatureGroup == "POKEMON")
+			{
+				PContent.GetComponent<RectTransform>().sizeDelta = new Vector2(PContent.GetComponent<RectTransform>().sizeDelta.x, 1 + (1 + drArrayCreatureIndex.Length / 8) * (preDexCreature.GetComponent<RectTransform>().sizeDelta.y + 10));
+				goDexCreature.transform.SetParent(PContent);
+			}else if(strCreatureGroup == "DIGIMON")
+			{
+				DContent.GetComponent<RectTransform>().sizeDelta = new Vector2(DContent.GetComponent<RectTransform>().sizeDelta.x, 1 + (1 + drArrayCreatureIndex.Length / 8) * (preDexCreature.GetComponent<RectTransform>().sizeDelta.y + 10));
+				goDexCreature.transform.SetParent(DContent);
 			}
 		}
 	}
