@@ -112,11 +112,20 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
     }
 
-    /// <summary>Records what it is told; normalizedTime is the seconds since the object was made.</summary>
+    /// <summary>Records what it is told; normalizedTime is the seconds since the object was made. A controller that plays
+    /// keeps a frame on the object's SpriteRenderer each frame before LateUpdate, as its sprite clips would: a blank one,
+    /// named after the controller, while the renderer has none.</summary>
     public sealed class Animator : Behaviour
     {
         readonly float made = Time.time;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        void Update()
+        {
+            if (runtimeAnimatorController == null) return;
+            SpriteRenderer renderer = GetComponent<SpriteRenderer>();
+            if (renderer.sprite == null) renderer.sprite = (Sprite)Resources.Load(runtimeAnimatorController.name, typeof(Sprite));
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
