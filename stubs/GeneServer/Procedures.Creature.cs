@@ -102,7 +102,8 @@ public partial class GeneServer
         return CreatureList(p["PS_USERID"], (row, species) => true);
     }
 
-    // Refused for the representative and a love creature; otherwise the creature is removed for GRADE × ITEM000002.
+    // Refused for the representative and a love creature; otherwise the creature is removed for GRADE × ITEM000002
+    // and 5 × GRADE ITEM000001 (the gene pieces of the top bar).
     DataSet SP_ucFrmCreature_DELETE_UserCreature(Dictionary<string, string> p)
     {
         string user = p["PS_USERID"];
@@ -114,7 +115,8 @@ public partial class GeneServer
         int genes = Math.Max(1, Int(species["GRADE"]));
         CreatureTable().Rows.Remove(creature);
         AddInfo(user, "ITEMS", "ITEM000002", genes);
-        return CreaturePopup("@OK", "[" + Text(species["CREATURENAME"]) + "] 분해 완료\\r\\n강화유전자 " + genes + "개를 획득했습니다.", string.Empty, species);
+        AddInfo(user, "ITEMS", "ITEM000001", 5 * genes);
+        return CreaturePopup("@OK", "[" + Text(species["CREATURENAME"]) + "] 분해 완료\\r\\n강화유전자 " + genes + "개, 유전자조각 " + 5 * genes + "개를 획득했습니다.", string.Empty, species);
     }
 
     DataSet SP_ucFrmCreature_CreatureEvoItem(Dictionary<string, string> p)
@@ -189,7 +191,7 @@ public partial class GeneServer
         string first = p["PI_CREATURENO01"];
         DataRow creature = CreatureOf(p["PS_USERID"], first);
         string grade = creature == null ? null : Text(Species(Text(creature["CREATURECODE"]))["GRADE"]);
-        return CreatureList(p["PS_USERID"], (row, species) => Text(row["CREATURENO"]) != first && Text(species["GRADE"]) == grade);
+        return CreatureList(p["PS_USERID"], (row, species) => Text(row["CREATURENO"]) != first && Text(species["GRADE"]) == grade && CreatureKeepReason(row) == null);
     }
 
     // Fusion: refused for a missing or same creature, another grade, a creature 02 that cannot be given up, or short gold.
