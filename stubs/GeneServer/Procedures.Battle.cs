@@ -128,14 +128,13 @@ public partial class GeneServer
         return Ok("대표크리처가 설정되었습니다.");
     }
 
+    // The client opens the battle scene on any row, so a battle that cannot be opened answers no row.
     DataSet SP_ucFrmBattle_INSERT_BattleHistory(Dictionary<string, string> p)
     {
         string user = p["PS_USERID"];
         DataRow representative = BattleRepresentative(user);
-        if (representative == null) return Fail("대표크리처를 설정해주세요.");
-        if (Int(representative["FATIGUE"]) <= 0) return Fail("피로도를 모두 소모하였습니다.");
         DataRow enemy = BattlePickEnemy(user);
-        if (enemy == null) return Fail("대전 상대가 없습니다.");
+        if (representative == null || Int(representative["FATIGUE"]) <= 0 || enemy == null) return Answer(NewTable("RTN_CODE", "RTN_MSG"));
         representative["FATIGUE"] = Text(Int(representative["FATIGUE"]) - 1);
         AddRow(BattleHistory(), user, "1", p["PS_BATTLEFIELD"], enemy["USERID"], enemy["CREATURENO"], "", "", "", Now());
         return Ok(BattleUserName(Text(enemy["USERID"])) + "님과 대전을 시작합니다.");
@@ -195,6 +194,8 @@ public partial class GeneServer
         open["BATTLERESULT"] = p["PS_BATTLERESULT"];
         open["BATTLETIME"] = p["PI_BATTLETIME"];
         open["WEATHERCODE"] = p["PS_WEATHERCODE"];
+        open["ENEMYUSERID"] = p["PS_ENEMYUSERID"];
+        open["ENEMYCREATURENO"] = p["PS_ENEMYCREATURENO"];
         return Ok("대전 결과가 기록되었습니다.");
     }
 }

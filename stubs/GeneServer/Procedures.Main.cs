@@ -215,7 +215,7 @@ public partial class GeneServer
         return Ok(Text(day["CHECKNAME"]) + " 보상: " + MainRewardName(type, key) + " " + Text(day["INFO_VALUE"]));
     }
 
-    // T0 = header, T1/T2 = the caller's row and the battle ranking (WIN count), T3/T4 = the caller's best creature and the creature ranking.
+    // T0 = header, T1/T2 = the caller's row and the battle ranking (wins: own WIN plus the opponents' LOSE), T3/T4 = the caller's best creature and the creature ranking.
     DataSet SP_ucFrmRank_Search(Dictionary<string, string> p)
     {
         string user = p["PS_USERID"];
@@ -224,7 +224,7 @@ public partial class GeneServer
         Dictionary<string, string> names = Table("USERS", "USERID", "USERNAME").Rows.Cast<DataRow>().ToDictionary(r => Text(r["USERID"]), r => Text(r["USERNAME"]));
         var battlers = names.Keys
             .Where(u => battles.Any(b => Text(b["USERID"]) == u) || owned.Any(c => Text(c["USERID"]) == u && Text(c["BATTLESEQ"]) == "1"))
-            .Select(u => new { User = u, Cnt = battles.Count(b => Text(b["USERID"]) == u && Text(b["BATTLERESULT"]) == "WIN") })
+            .Select(u => new { User = u, Cnt = battles.Count(b => Text(b["USERID"]) == u && Text(b["BATTLERESULT"]) == "WIN" || Text(b["ENEMYUSERID"]) == u && Text(b["BATTLERESULT"]) == "LOSE") })
             .OrderByDescending(x => x.Cnt).ThenBy(x => names[x.User]).ToList();
         var creatures = owned.Where(c => names.ContainsKey(Text(c["USERID"])) && Species(Text(c["CREATURECODE"])) != null)
             .Select(c => new { User = Text(c["USERID"]), Stat = Int(c["HP"]) + Int(c["ATK"]) + Int(c["DEF"]) + Int(c["SPD"]) + Int(c["INT"]), Img = Species(Text(c["CREATURECODE"]))["CREATUREIMGINDEX"] })

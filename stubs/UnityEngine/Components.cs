@@ -39,8 +39,9 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>The art is missing: every path gives a blank placeholder named after the path's last part.
-        /// Without a type, the asset is taken to be a prefab (an empty GameObject).</summary>
-        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+        /// Without a type, the asset is taken to be a prefab (an empty GameObject), except under Image/: the art,
+        /// which Unity imports as a Texture2D.</summary>
+        public static Object Load(string path) { return Load(path, path.StartsWith("Image/") ? typeof(Texture2D) : typeof(GameObject)); }
 
         public static Object Load(string path, Type type)
         {
