@@ -209,8 +209,8 @@ public class MailShopTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            game.Sql("EXEC SP_ucFrmBattle_INSERT_BattleHistory @PS_USERID= 'bob',@PS_BATTLEFIELD= '1'");
-            game.Sql("EXEC SP_ucFrmBattle_UPDATE_BattleHistory @PS_USERID= 'bob',@PS_BATTLERESULT= 'WIN',@PI_BATTLETIME= '10',@PS_WEATHERCODE= '1'");
+            game.Sql("EXEC SP_ucFrmBattle_INSERT_BattleHistory @PS_USERID= 'bob',@PI_BATTLESEQ= '1',@PS_BATTLEFIELD= '1'");
+            game.Sql("EXEC SP_ucFrmBattle_UPDATE_BattleHistory @PS_USERID= 'bob',@PI_BATTLESEQ= '1',@PS_BATTLERESULT= 'WIN',@PI_BATTLETIME= '10',@PS_ENEMYUSERID= 'rival',@PS_ENEMYCREATURENO= '1',@PS_WEATHERCODE= '1'");
             string screen = game.Start("scRanking");
 
             Assert.Contains("txtRanking: 1\ntxtUserName: bobnick\ntxtCnt: 1\ntxtRanking: 2\ntxtUserName: 라이벌\ntxtCnt: 0\n", screen);
