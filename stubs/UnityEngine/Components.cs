@@ -7,20 +7,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public int width { get { return 1; } }
-
-        public int height { get { return 1; } }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture { }
 
     public class Sprite : Object
     {
         public Bounds bounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
-
-        public Texture2D texture { get; internal set; }
     }
 
     public struct Bounds
@@ -28,13 +21,9 @@ namespace UnityEngine
         public Vector3 center, size;
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-
-        public Vector3 extents { get { return size * 0.5f; } }
     }
 
     public class RuntimeAnimatorController : Object { }
-
-    public class Material : Object { }
 
     public static class Resources
     {
@@ -74,8 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public float orthographicSize { get; set; } = 5f;
-
         public Color backgroundColor { get; set; }
 
         /// <summary>Screen and world points are the same here (no renderer).</summary>
@@ -86,13 +73,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
-
         public string sortingLayerName { get; set; } = "Default";
-
-        public int sortingOrder { get; set; }
-
-        public Material material { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -101,11 +82,7 @@ namespace UnityEngine
 
         public Color color { get; set; } = Color.white;
 
-        public bool flipX { get; set; }
-
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-
-        public bool flipY { get; set; }
     }
 
     public struct AnimatorStateInfo
@@ -130,21 +107,9 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public float speed { get; set; } = 1f;
-
         public void SetTrigger(string name) { parameters[name] = true; }
 
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-
         public void SetBool(string name, bool value) { parameters[name] = value; }
-
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-
-        public void Play(string stateName) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -155,8 +120,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-
-        public Vector2 offset { get; set; }
 
         /// <summary>Half the size of the hit area before the transform's scale.</summary>
         internal virtual Vector2 Extent { get { return new Vector2(0.5f, 0.5f); } }
@@ -199,29 +162,17 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
-        public Collider2D collider { get; internal set; }
-
         public Transform transform { get { return gameObject.transform; } }
     }
 
-    public enum ForceMode2D { Force, Impulse }
-
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum ForceMode2D { Impulse }
 
     /// <summary>Keeps its values: no simulation.</summary>
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
 
-        public float gravityScale { get; set; } = 1f;
-
         public float mass { get; set; } = 1f;
-
-        public bool isKinematic { get; set; }
-
-        public RigidbodyType2D bodyType { get; set; }
-
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 
         public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force / mass; }
     }
@@ -230,11 +181,7 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
 
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-
         public Vector2 point { get; internal set; }
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
@@ -263,48 +210,6 @@ namespace UnityEngine
 
         public MainModule main { get { return module; } }
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-
-        public void Stop() { isPlaying = false; }
-
-        public sealed class MainModule
-        {
-            public MinMaxGradient startColor { get; set; }
-
-            public MinMaxCurve startSize { get; set; }
-
-            public MinMaxCurve startSpeed { get; set; }
-
-            public MinMaxCurve startLifetime { get; set; }
-
-            public bool loop { get; set; }
-
-            public float duration { get; set; }
-        }
-
-        public struct MinMaxGradient
-        {
-            public Color color;
-
-            public MinMaxGradient(Color color) { this.color = color; }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-        }
-
-        public struct MinMaxCurve
-        {
-            public float constant;
-
-            public MinMaxCurve(float constant) { this.constant = constant; }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
-        }
-    }
-
-    public sealed class Canvas : Behaviour
-    {
-        public int sortingOrder { get; set; }
+        public sealed class MainModule { }
     }
 }

@@ -65,8 +65,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, Time.time + t);
         }
 
-        public static void DontDestroyOnLoad(Object target) { }
-
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
         public static Object[] FindObjectsOfType(Type type)
@@ -206,13 +204,6 @@ namespace UnityEngine
             return PlayerLoop.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return PlayerLoop.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
         /// <summary>Calls the method of that name on every behaviour of the object, as Unity does.</summary>
         public void SendMessage(string methodName, object value)
         {
@@ -249,17 +240,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { owner.SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -276,8 +261,6 @@ namespace UnityEngine
                 if (value && gameObject.activeInHierarchy) PlayerLoop.Awaken(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -303,17 +286,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { coroutines.Remove(routine); }
 
-        public void StopAllCoroutines() { coroutines.Clear(); }
-
-        public void Invoke(string methodName, float time) { invokes.Add(new Coroutine(methodName, Time.time + time, -1f)); }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new Coroutine(methodName, Time.time + time, repeatRate)); }
-
-        public void CancelInvoke() { invokes.Clear(); }
-
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.methodName == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -376,8 +349,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
@@ -386,15 +357,7 @@ namespace UnityEngine
 
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 
-        public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-        public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
-
         public Vector3 lossyScale { get { return localScale; } }
-
-        public Vector3 right { get { return Vector3.right; } }
-
-        public Vector3 up { get { return Vector3.up; } }
 
         public int childCount { get { return children.Count; } }
 
@@ -433,8 +396,6 @@ namespace UnityEngine
             return at;
         }
 
-        public Transform FindChild(string n) { return Find(n); }
-
         public void SetAsLastSibling()
         {
             if (parentTransform == null) return;
@@ -442,32 +403,7 @@ namespace UnityEngine
             parentTransform.children.Add(this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(0, this);
-        }
-
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
         public void Translate(Vector3 translation) { position += translation; }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public void Translate(Vector3 translation, Space relativeTo) { Translate(translation); }
-
-        public void Rotate(Vector3 eulers) { eulerAngles += eulers; }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void LookAt(Transform target) { }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-            return false;
-        }
 
         internal List<Transform> Children { get { return children; } }
 
@@ -477,36 +413,14 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = value; } }
-
-        public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
     }
-
-    public enum Space { World, Self }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) { }
-        public AddComponentMenu(string menuName, int order) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
 }

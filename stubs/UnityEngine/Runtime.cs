@@ -14,14 +14,10 @@ namespace UnityEngine
         /// <summary>Scene time: the sum of the frames' deltaTime.</summary>
         public static float time { get; internal set; }
 
-        public static float fixedDeltaTime { get { return deltaTime; } }
-
         public static int frameCount { get; internal set; }
-
-        public static float timeScale { get; set; } = 1f;
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace, Tab, LeftArrow, RightArrow, UpArrow, DownArrow, Mouse0, Mouse1 }
+    public enum KeyCode { Escape, Space }
 
     /// <summary>Keys and mouse buttons that the host sets for one frame.</summary>
     public static class Input
@@ -51,15 +47,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-
         public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
 
         public static bool GetMouseButton(int button) { return buttons.Contains(button); }
-
-        public static bool GetMouseButtonUp(int button) { return buttons.Contains(button); }
-
-        public static int touchCount { get { return 0; } }
     }
 
     /// <summary>Kept in a small file in the working folder.</summary>
@@ -100,12 +90,6 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) { Values[key] = value; }
-
-        public static int GetInt(string key, int defaultValue = 0) { return HasKey(key) ? int.Parse(GetString(key)) : defaultValue; }
-
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-
-        public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void DeleteAll() { Values.Clear(); }
 
@@ -155,7 +139,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class QualitySettings
@@ -166,10 +149,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { PlayerLoop.Log(Convert.ToString(message)); }
-
-        public static void LogWarning(object message) { PlayerLoop.Log(Convert.ToString(message)); }
-
-        public static void LogError(object message) { PlayerLoop.Log(Convert.ToString(message)); }
 
         public static void LogException(Exception exception) { PlayerLoop.Log("Exception: " + exception.Message); }
     }

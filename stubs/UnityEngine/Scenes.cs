@@ -31,8 +31,6 @@ namespace UnityEngine.SceneManagement
             active = null;
         }
 
-        public static int sceneCount { get { return loaded.Count; } }
-
         public static Scene GetActiveScene() { return new Scene { name = active }; }
 
         public static Scene GetSceneByName(string name) { return new Scene { name = name }; }
@@ -43,12 +41,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             pending.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadScene(sceneName, mode);
-            return new AsyncOperation();
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
@@ -99,10 +91,5 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
         public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
@@ -27,10 +25,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg); }
     }
@@ -43,10 +37,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public List<GameObject> hovered = new List<GameObject>();
-
-        public Vector2 position { get; set; }
-
-        public GameObject pointerEnter { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -58,8 +48,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -69,10 +57,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color { get; set; } = Color.white;
-
-        public bool raycastTarget { get; set; } = true;
-
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
     public class Text : Graphic
@@ -87,8 +71,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class RawImage : Graphic
@@ -96,10 +78,7 @@ namespace UnityEngine.UI
         public Texture texture { get; set; }
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
+    public class Selectable : Behaviour { }
 
     public class Button : Selectable
     {
@@ -126,10 +105,6 @@ namespace UnityEngine.UI
                 changed.Invoke(this.value);
             }
         }
-
-        public OnChangeEvent onValueChanged { get { return changed; } }
-
-        public int characterLimit { get; set; }
     }
 
     public class Slider : Selectable
@@ -157,42 +132,19 @@ namespace UnityEngine.UI
                 changed.Invoke(v);
             }
         }
-
-        public SliderEvent onValueChanged { get { return changed; } }
     }
 
     public class Scrollbar : Selectable
     {
         public float value { get; set; }
-
-        public float size { get; set; }
     }
 
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        ToggleEvent changed = new ToggleEvent();
-        bool on;
-
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (on == value) return;
-                on = value;
-                changed.Invoke(value);
-            }
-        }
-
-        public ToggleEvent onValueChanged { get { return changed; } }
-    }
+    public class Toggle : Selectable { }
 }
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleLeft }
 }
 
 namespace UnityEngine.Purchasing
