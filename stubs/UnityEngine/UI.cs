@@ -7,8 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public abstract class UnityEventBase { }
 
     public class UnityEvent : UnityEventBase
@@ -20,13 +18,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void Invoke(T0 arg) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg); }
     }
 }
 
@@ -91,27 +82,17 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-
-        OnChangeEvent changed = new OnChangeEvent();
         string value = string.Empty;
 
         public string text
         {
             get { return value; }
-            set
-            {
-                this.value = value ?? string.Empty;
-                changed.Invoke(this.value);
-            }
+            set { this.value = value ?? string.Empty; }
         }
     }
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-
-        SliderEvent changed = new SliderEvent();
         float current;
 
         public float minValue { get; set; }
@@ -126,10 +107,7 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
-                if (v == current) return;
-                current = v;
-                changed.Invoke(v);
+                current = wholeNumbers ? Mathf.Round(v) : v;
             }
         }
     }
