@@ -84,7 +84,7 @@ public class BattleTests
         game.Do("key Escape");
         Assert.Equal("대전을 종료하시겠습니까?\r\n종료시 패배하며 상대방 승점이 올라갑니다.", game.Message);
         game.Do("press yesButton");
-        Assert.Equal("scBattle", SceneManager.GetActiveScene().name);
+        Assert.Equal("scBattle", Game.Scene);
         DataRow battle = LastBattle(game);
         Assert.Equal("LOSE", battle["BATTLERESULT"]);
         Assert.Equal("rival", battle["ENEMYUSERID"]);
@@ -131,7 +131,7 @@ public class BattleTests
         using (Game game = Lobby())
         {
             game.Do("send scBattle btnBattle_Click");
-            Assert.Equal("scBattleRun", SceneManager.GetActiveScene().name);
+            Assert.Equal("scBattleRun", Game.Scene);
             Assert.Equal("4", Creature(game, "bob", "2")["FATIGUE"]);
 
             PressAtRain(game, "scBattleRun");
@@ -148,7 +148,7 @@ public class BattleTests
         using (Game game = Lobby(2))
         {
             game.Do("send scBattle btnBattle_Click");
-            Assert.Equal("scBattleFight", SceneManager.GetActiveScene().name);
+            Assert.Equal("scBattleFight", Game.Scene);
 
             PressAtRain(game, "scBattleFight");
             AssertFightersAndCountdown(game, 96, 144);
@@ -165,7 +165,7 @@ public class BattleTests
             Creature(game, "rival", "1")["HP"] = "60";
             Creature(game, "rival", "1")["DEF"] = "0";
             game.Do("send scBattle btnBattle_Click");
-            Assert.Equal("scBattleLine", SceneManager.GetActiveScene().name);
+            Assert.Equal("scBattleLine", Game.Scene);
 
             PressAtRain(game, "scBattleLine");
             AssertFightersAndCountdown(game, 416, 48);
@@ -177,7 +177,7 @@ public class BattleTests
             Assert.Equal("WIN", battle["BATTLERESULT"]);
             Assert.InRange(int.Parse(battle["BATTLETIME"].ToString()), 1, 3);
             game.Do("tap");
-            Assert.Equal("scBattle", SceneManager.GetActiveScene().name);
+            Assert.Equal("scBattle", Game.Scene);
 
             string screen = game.Start("scRanking");
             Assert.Contains("txtUserName: bobnick\ntxtCnt: 1", screen);
@@ -212,7 +212,7 @@ public class BattleTests
             game.Do("send scBattle btnBattle_Click");
 
             Assert.Equal(message, game.Message);
-            Assert.Equal("scBattle", SceneManager.GetActiveScene().name);
+            Assert.Equal("scBattle", Game.Scene);
             DataTable battles = game.Server.State.Tables["BATTLEHISTORY"];
             Assert.True(battles == null || battles.Rows.Count == 0);
         }

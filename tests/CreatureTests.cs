@@ -21,18 +21,12 @@ public class CreatureTests
         return rows.Length == 0 ? null : rows[0]["CREATURECODE"].ToString();
     }
 
-    static string Item(Game game, string id, string key)
-    {
-        return game.Server.State.Tables["USERINFO"].Select("USERID = '" + id + "' AND INFO_KEY = '" + key + "'")[0]["INFO_VALUE"].ToString();
-    }
-
     /// <summary>The colour of a creature icon in the list: yellowish when it is the selection.</summary>
     static Color32 Mark(string creatureNo)
     {
         return UnityPlayer.Named(creatureNo).transform.Find("btnDexCreature").Find("Img").GetComponent<UnityEngine.UI.RawImage>().color;
     }
 
-    static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
     [Fact]
     public void Catalogue_tabs_list_their_own_groups_once_and_show_the_selected_creature()
@@ -101,7 +95,7 @@ public class CreatureTests
                 Assert.Equal(c[1], game.Message);
                 game.Do("press okButton");
             }
-            Assert.Equal("scCreature", Scene);
+            Assert.Equal("scCreature", Game.Scene);
         }
     }
 
@@ -114,16 +108,16 @@ public class CreatureTests
             Assert.Equal("[새싹몬] 크리처를 분해하시겠습니까?", game.Message);
 
             game.Do("press yesButton");
-            Assert.Equal("scSpritePopup", Scene);
+            Assert.Equal("scSpritePopup", Game.Scene);
             Assert.Equal("", game.Text("txtDesc"));
             game.Do("wait 1.2");
             Assert.Equal("[새싹몬] 분해 완료\r\n강화유전자 1개, 유전자조각 5개를 획득했습니다.", game.Text("txtDesc"));
 
             game.Do("tap");
-            Assert.Equal("scCreature", Scene);
+            Assert.Equal("scCreature", Game.Scene);
             Assert.Equal(new[] { "2", "3", "4" }, Object.FindObjectOfType<scrCreature>().CreatureContent.Cast<Transform>().Select(t => t.name));
             Assert.Equal("55", game.Text("txtUserGene"));
-            Assert.Equal("11", Item(game, "breaker", "ITEM000002"));
+            Assert.Equal("11", game.Info("breaker", "ITEM000002"));
         }
     }
 
@@ -149,10 +143,10 @@ public class CreatureTests
     {
         using (Game game = Creatures("poor"))
         {
-            game.Server.State.Tables["USERINFO"].Select("USERID = 'poor' AND INFO_KEY = 'ITEM000001'")[0]["INFO_VALUE"] = "5";
+            game.SetInfo("poor", "ITEM000001", 5);
             game.Do("send 2 btnDexCreature_Click", "send scCreature btnGeneEvo_Click", "press yesButton");
 
-            Assert.Equal("scCreature", Scene);
+            Assert.Equal("scCreature", Game.Scene);
             Assert.Equal("크리처 진화 실패\r\n유전자조각이 부족합니다. (필요 10개, 보유 5개)", game.Text("displayText"));
             Assert.Equal("C001", Code(game, "2"));
         }
@@ -174,7 +168,7 @@ public class CreatureTests
             Assert.Equal("[불씨몬]이(가)\r\n[용암몬](으)로 진화했습니다!", game.Text("txtDesc"));
             Assert.NotNull(GameObject.Find("spriteResult"));
             Assert.Equal("C003", Code(game, "2"));
-            Assert.Equal("1", Item(game, "tooler", "ITEM000010"));
+            Assert.Equal("1", game.Info("tooler", "ITEM000010"));
 
             game.Do("tap");
             Assert.Equal("4,500", game.Text("txtUserGold"));
@@ -193,7 +187,7 @@ public class CreatureTests
             Assert.Equal("200", scrSpritePopup.DataInfo["RTN_POSITION"].ToString());
             Assert.Null(Object.FindObjectsOfType<SpriteRenderer>().FirstOrDefault(r => r.name == "spriteResult"));
             Assert.Equal("C004", Code(game, "3"));
-            Assert.Equal("0", Item(game, "misfit", "ITEM000010"));
+            Assert.Equal("0", game.Info("misfit", "ITEM000010"));
         }
     }
 
@@ -215,10 +209,10 @@ public class CreatureTests
             Assert.Equal("도구를 선택해주세요.", game.Message);
 
             game.Do("press okButton", "send scEvoItemPopup btnCancel_Click");
-            Assert.Equal("scCreature", Scene);
+            Assert.Equal("scCreature", Game.Scene);
             game.Do("send 2 btnDexCreature_Click", "send scCreature btnItemEvo_Click", "key Escape");
-            Assert.Equal("scCreature", Scene);
-            Assert.Equal("2", Item(game, "counter", "ITEM000010"));
+            Assert.Equal("scCreature", Game.Scene);
+            Assert.Equal("2", game.Info("counter", "ITEM000010"));
         }
     }
 
@@ -269,7 +263,7 @@ public class CreatureTests
             Assert.Equal("합성 할 크리처를 선택해주세요.", game.Message);
 
             game.Do("press okButton", "send scEvoFusionPopup btnCancel_Click");
-            Assert.Equal("scCreature", Scene);
+            Assert.Equal("scCreature", Game.Scene);
             Assert.Equal(4, game.Server.State.Tables["USERCREATURE"].Select("USERID = 'waverer'").Length);
         }
     }

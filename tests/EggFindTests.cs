@@ -7,19 +7,6 @@ using Xunit;
 
 public class EggFindTests
 {
-    static void SetInfo(Game game, string key, int value)
-    {
-        foreach (DataRow row in game.Server.State.Tables["USERINFO"].Rows)
-        {
-            if ((string)row["USERID"] == "bob" && (string)row["INFO_KEY"] == key) row["INFO_VALUE"] = value.ToString();
-        }
-    }
-
-    static string Info(Game game, string type, string key)
-    {
-        return (string)game.Sql("EXEC SP_ucLOGIN_UserInfo @PS_USERID= 'bob',@PS_INFO_TYPE= '" + type + "',@PS_INFO_KEY= '" + key + "'").Rows[0]["INFO_VALUE"];
-    }
-
     static string FindButton(string map)
     {
         return UnityPlayer.Named(map).GetComponent<scrPreFind>().btnFind.transform.Find("txtBtnFind").GetComponent<Text>().text;
@@ -58,8 +45,8 @@ public class EggFindTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            SetInfo(game, "ITEM000001", 5);
-            SetInfo(game, "ITEM000002", 1);
+            game.SetInfo("bob", "ITEM000001", 5);
+            game.SetInfo("bob", "ITEM000002", 1);
             game.Start("scEgg");
 
             game.Do("send scEgg btnPlusMaxPoint_Click", "send scEgg btnPlusMaxPoint_Click");
@@ -90,7 +77,7 @@ public class EggFindTests
             Assert.Equal("알을 생성하시겠습니까?", game.Message);
             game.Do("press yesButton");
 
-            Assert.Equal(new[] { "4000", "48" }, new[] { Info(game, "GOODS", "GOLD"), Info(game, "ITEMS", "ITEM000001") });
+            Assert.Equal(new[] { "4000", "48" }, new[] { game.Info("bob", "GOLD"), game.Info("bob", "ITEM000001") });
             Assert.Equal(new[] { "알 생성중", "3초", "2", "1", "1", "4,000" }, new[] { "txtBtnCreate", "txtRemainTime", "txtUsePoint", "txtBaseStack", "txtRareStack", "txtUserGold" }.Select(game.Text));
             Assert.Equal("Egg0", UnityPlayer.Named("imgEgg").GetComponent<RawImage>().texture.name);
             AssertNoException(game);
@@ -103,7 +90,7 @@ public class EggFindTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            SetInfo(game, "GOLD", 999);
+            game.SetInfo("bob", "GOLD", 999);
             game.Start("scEgg");
             game.Do("send scEgg btnPlusBasePoint_Click", "send scEgg btnCreate_Click", "press yesButton");
 
@@ -126,10 +113,10 @@ public class EggFindTests
             Assert.Equal("완료", game.Text("txtBtnCreate"));
 
             game.Do("send scEgg btnCreate_Click", "wait 1.3");
-            Assert.Equal("scSpritePopup", SceneManager.GetActiveScene().name);
+            Assert.Equal("scSpritePopup", Game.Scene);
             Assert.Equal("[불씨몬]이(가) 태어났습니다!", game.Text("txtDesc"));
             game.Do("tap");
-            Assert.Equal("scEgg", SceneManager.GetActiveScene().name);
+            Assert.Equal("scEgg", Game.Scene);
             Assert.Equal("생성 (1000)", game.Text("txtBtnCreate"));
             Assert.Equal(5, game.Sql("EXEC SP_ucFrmCreature_UserCreature @PS_USERID= 'bob'").Rows.Count);
             AssertNoException(game);
@@ -150,7 +137,7 @@ public class EggFindTests
             game.Do("send scEgg btnCreate_Click", "wait 1.3");
             Assert.StartsWith("부화에 실패했습니다.", game.Text("txtDesc"));
             game.Do("tap");
-            Assert.Equal("scEgg", SceneManager.GetActiveScene().name);
+            Assert.Equal("scEgg", Game.Scene);
             Assert.Equal(4, game.Sql("EXEC SP_ucFrmCreature_UserCreature @PS_USERID= 'bob'").Rows.Count);
             AssertNoException(game);
         }
@@ -173,7 +160,7 @@ public class EggFindTests
             Assert.Equal("Item020", GameObject.Find("btnCohesionItem").GetComponentInChildren<RawImage>().texture.name);
 
             game.Do("send scEgg btnCreate_Click", "press yesButton");
-            Assert.Equal("0", Info(game, "ITEMS", "ITEM000020"));
+            Assert.Equal("0", game.Info("bob", "ITEM000020"));
             Assert.Equal("ITEM000020", game.Sql("EXEC SP_ucFrmEgg_UserEgg @PS_USERID= 'bob'").Rows[0]["COHESIONITEM"]);
             AssertNoException(game);
         }
@@ -234,7 +221,7 @@ public class EggFindTests
             Assert.Equal("즉시완료 하시겠습니까?\r\n\r\n 다이아[1]개가 소모 됩니다.", game.Message);
 
             game.Do("press yesButton");
-            Assert.Equal("99", Info(game, "GOODS", "MNY"));
+            Assert.Equal("99", game.Info("bob", "MNY"));
             Assert.Equal("99", game.Text("txtUserMny"));
             Assert.Equal("완료", FindButton("MAP02"));
         }
@@ -248,7 +235,7 @@ public class EggFindTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            SetInfo(game, key, value);
+            game.SetInfo("bob", key, value);
             game.Start("scFind");
             game.Do("send " + map + " btnFind_Click", "press yesButton");
 
@@ -264,7 +251,7 @@ public class EggFindTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            SetInfo(game, "MNY", 0);
+            game.SetInfo("bob", "MNY", 0);
             game.Start("scFind");
             game.Do("send MAP01 btnFind_Click", "press yesButton", "send MAP01 btnComplete_Click", "press yesButton");
 

@@ -62,6 +62,20 @@ public sealed class Game : IDisposable
 
     public string Screen { get { return UnityPlayer.Screen(); } }
 
+    public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+
+    /// <summary>A user's goods, status or item count in the server's state.</summary>
+    public string Info(string user, string key)
+    {
+        return Server.State.Tables["USERINFO"].Select("USERID = '" + user + "' AND INFO_KEY = '" + key + "'")[0]["INFO_VALUE"].ToString();
+    }
+
+    /// <summary>Sets a user's goods, status or item count in the server's state.</summary>
+    public void SetInfo(string user, string key, object value)
+    {
+        Server.State.Tables["USERINFO"].Select("USERID = '" + user + "' AND INFO_KEY = '" + key + "'")[0]["INFO_VALUE"] = value.ToString();
+    }
+
     public string Text(string reference) { return UnityPlayer.Named(reference).GetComponent<UnityEngine.UI.Text>().text; }
 
     /// <summary>The message box's text, or null when it is closed.</summary>

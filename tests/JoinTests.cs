@@ -33,7 +33,7 @@ public class JoinTests
 
             Assert.Equal("계정 생성 성공\r\n\r\n불건전한 아이디는 변경될 수 있습니다.", game.Message);
             game.Do("press okButton");
-            Assert.Equal("scLogin", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("scLogin", Game.Scene);
             Assert.Equal("앨리스", game.Sql("EXEC SP_ucLOGIN_check @PS_USERID= 'alice',@PS_USERPW= 'secret'", 2).Rows[0]["USERNAME"].ToString());
         }
     }
@@ -50,7 +50,7 @@ public class JoinTests
             game.Do("press okButton", "type txtUserId newbie", "type txtUserName 라이벌", "send scJoin btnJoin_Click");
             Assert.Equal("계정 생성 실패\r\n이미 사용 중인 닉네임입니다.", game.Message);
             game.Do("press okButton");
-            Assert.Equal("scJoin", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("scJoin", Game.Scene);
             Assert.NotEqual("@OK", game.Sql("EXEC SP_ucLOGIN_check @PS_USERID= 'newbie',@PS_USERPW= 'pw'").Rows[0]["RTN_CODE"].ToString());
         }
     }

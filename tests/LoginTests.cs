@@ -16,7 +16,7 @@ public class LoginTests
             Assert.Equal("버전이 업데이트 되었습니다.\r\n최신버전을 받아주세요.", game.Message);
             game.Do("press okButton");
             Assert.Contains("[OpenURL] market://details?id=com.Company.GeneEgg", game.Log);
-            Assert.Equal("scLogin", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("scLogin", Game.Scene);
         }
     }
 
@@ -29,7 +29,7 @@ public class LoginTests
             game.Start("scLogin");
             game.Do("type infieldUserId rival", "type infieldPass rival123", "send scLogin ClickLogin");
 
-            Assert.Equal("scMain", SceneManager.GetActiveScene().name);
+            Assert.Equal("scMain", Game.Scene);
             Assert.Equal("라이벌", game.Text("txtUserName"));
             Assert.Equal("3,500", game.Text("txtUserGold"));
             Assert.Equal("50", game.Text("txtUserMny"));
@@ -40,7 +40,7 @@ public class LoginTests
             Assert.Equal("rival123", PlayerPrefs.GetString("PASS"));
 
             game.Start("scLogin");
-            Assert.Equal("scMain", SceneManager.GetActiveScene().name);
+            Assert.Equal("scMain", Game.Scene);
             Assert.Equal("라이벌", game.Text("txtUserName"));
         }
     }
@@ -55,12 +55,12 @@ public class LoginTests
             game.Start("scLogin");
             game.Do("type infieldUserId bob", "type infieldPass pw", "send scLogin ClickLogin");
 
-            Assert.Equal("scMain", SceneManager.GetActiveScene().name);
+            Assert.Equal("scMain", Game.Scene);
             Assert.StartsWith("안녕하세요\r\n게임 플레이방법은", game.Message);
             game.Do("press okButton");
 
             game.Start("scLogin");
-            Assert.Equal("scMain", SceneManager.GetActiveScene().name);
+            Assert.Equal("scMain", Game.Scene);
             Assert.Null(game.Message);
         }
     }
@@ -75,7 +75,7 @@ public class LoginTests
 
             Assert.Equal("비밀번호가 맞지 않습니다.", game.Message);
             game.Do("press okButton");
-            Assert.Equal("scLogin", SceneManager.GetActiveScene().name);
+            Assert.Equal("scLogin", Game.Scene);
             Assert.False(PlayerPrefs.HasKey("ID"));
         }
     }
@@ -91,7 +91,7 @@ public class LoginTests
             game.Do("press okButton", "type infieldUserId rival", "type infieldPass rival123", "send scLogin ClickLogin");
 
             Assert.Equal("버전이 업데이트 되었습니다.\r\n최신버전을 받아주세요.", game.Message);
-            Assert.Equal("scLogin", SceneManager.GetActiveScene().name);
+            Assert.Equal("scLogin", Game.Scene);
             Assert.False(PlayerPrefs.HasKey("ID"));
         }
     }

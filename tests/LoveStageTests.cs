@@ -29,27 +29,13 @@ public class LoveStageTests
         return rows.Rows.Count == 0 ? null : rows.Rows[0];
     }
 
-    static void SetInfo(Game game, string key, string value)
-    {
-        foreach (DataRow row in game.Server.State.Tables["USERINFO"].Rows.Cast<DataRow>().Where(r => r["USERID"].ToString() == "bob" && r["INFO_KEY"].ToString() == key))
-        {
-            row["INFO_VALUE"] = value;
-        }
-    }
-
-    static string Info(Game game, string type, string key)
-    {
-        return game.Sql("EXEC SP_ucLOGIN_UserInfo @PS_USERID= 'bob',@PS_INFO_TYPE= '" + type + "',@PS_INFO_KEY= '" + key + "'").Rows[0]["INFO_VALUE"].ToString();
-    }
-
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     [Fact]
     public void Love_creatures_show_with_labels_tap_fills_the_box_and_add_stat_charges_and_rolls()
     {
         using (Game game = Love())
         {
-            Assert.Equal("scLove", Scene);
+            Assert.Equal("scLove", Game.Scene);
             Assert.Equal("bobnick", UnityPlayer.Named("preCreatureStat1").transform.Find("txtTitle").GetComponent<Text>().text);
             Assert.Equal("불씨몬", UnityPlayer.Named("preCreatureStat1").transform.Find("txtUserId").GetComponent<Text>().text);
             Assert.Equal(string.Empty, game.Text("txtTHp"));
@@ -85,7 +71,7 @@ public class LoveStageTests
     {
         using (Game game = Love())
         {
-            SetInfo(game, "EXPER", "10");
+            game.SetInfo("bob", "EXPER", "10");
             game.Do("tap prePlayer1", "send scLove btnAddAtk_Click");
 
             Assert.Equal("스텟강화 실패\r\n경험치가 부족합니다. (필요 경험치 50)", game.Message);
@@ -107,7 +93,7 @@ public class LoveStageTests
             Assert.Equal("0", game.Text("txtADef"));
             Assert.Equal("21", game.Text("txtBDef"));
             Assert.Equal("9", game.Text("txtUserItem000003"));
-            Assert.Equal("9", Info(game, "ITEMS", "ITEM000003"));
+            Assert.Equal("9", game.Info("bob", "ITEM000003"));
         }
     }
 
@@ -150,9 +136,9 @@ public class LoveStageTests
             string loved = Slot(game)["CREATURENO"].ToString();
             string next = Free(game, 0);
             game.Do("send scLove btnLove_Click", "send scSelectCreaturePopup btnCancel_Click");
-            Assert.Equal("scLove", Scene);
+            Assert.Equal("scLove", Game.Scene);
             game.Do("send scLove btnLove_Click");
-            Assert.Equal("scSelectCreaturePopup", Scene);
+            Assert.Equal("scSelectCreaturePopup", Game.Scene);
             Assert.Equal(3, game.Sql("EXEC SP_pupLoveSelete_UserCreature @PS_USERID= 'bob'").Rows.Count);
             Assert.Throws<System.ArgumentException>(() => UnityPlayer.Named(loved));
 
@@ -162,7 +148,7 @@ public class LoveStageTests
             Assert.Equal("애정크리처로 선택하시겠습니까?", game.Message);
 
             string screen = game.Do("press yesButton");
-            Assert.Equal("scLove", Scene);
+            Assert.Equal("scLove", Game.Scene);
             Assert.Contains("txtUserId: 물방울몬", screen);
             Assert.Equal(next, Slot(game, "2")["CREATURENO"].ToString());
         }
@@ -176,7 +162,7 @@ public class LoveStageTests
             game.Do("send scLove btnLove_Click", "send scSelectCreaturePopup btnSelect_Click");
             Assert.Equal("크리처를 선택해주세요.", game.Message);
             game.Do("press okButton", "key Escape");
-            Assert.Equal("scLove", Scene);
+            Assert.Equal("scLove", Game.Scene);
 
             game.Sql("EXEC SP_ucFrmLove_INSERT_LoveCreature @PS_USERID= 'bob',@PI_LOVESEQ= '',@PI_CREATURENO= '" + Free(game, 0) + "'");
             game.Sql("EXEC SP_ucFrmLove_INSERT_LoveCreature @PS_USERID= 'bob',@PI_LOVESEQ= '',@PI_CREATURENO= '" + Free(game, 0) + "'");
@@ -187,7 +173,7 @@ public class LoveStageTests
             game.Sql("EXEC SP_ucFrmLove_INSERT_LoveCreature @PS_USERID= 'bob',@PI_LOVESEQ= '',@PI_CREATURENO= '" + Free(game, 0) + "'");
             game.Do("press okButton", "send scLove btnStage_Click", "key Escape", "send scLove btnLove_Click");
             Assert.Equal("애정크리처가 전부 등록 되어있습니다.", game.Message);
-            Assert.Equal("scLove", Scene);
+            Assert.Equal("scLove", Game.Scene);
         }
     }
 
@@ -197,12 +183,12 @@ public class LoveStageTests
         using (Game game = Love())
         {
             string screen = game.Do("send scLove btnStage_Click");
-            Assert.Equal("scStage", Scene);
+            Assert.Equal("scStage", Game.Scene);
             Assert.Contains("txtStageTitle: 새싹 언덕", screen);
             Assert.Contains("txtStageTitle: 비 내리는 호수", screen);
 
             game.Do("send STAGE02 btnEnter_Click");
-            Assert.Equal("scStageBattle", Scene);
+            Assert.Equal("scStageBattle", Game.Scene);
             Assert.Equal("STAGE02", scrStageBattle.strStageCode);
         }
     }
@@ -215,13 +201,13 @@ public class LoveStageTests
             game.Do("send scLove btnStage_Click", "send STAGE01 btnEnter_Click");
             Assert.Equal("등록된 애정크리처가 없습니다.\r\n애정크리처를 등록해주세요.", game.Message);
             game.Do("press okButton");
-            Assert.Equal("scLove", Scene);
+            Assert.Equal("scLove", Game.Scene);
 
             game.Sql("EXEC SP_ucFrmStage_Insert_StageHistory @PS_USERID= 'bob',@PS_STAGECODE= 'STAGE01',@PS_STAGERESULT= 'WIN',@PI_STAGETIME= '9'");
             game.Do("send scLove btnStage_Click", "send STAGE01 btnEnter_Click");
             Assert.Equal("해당스테이지는 클리어했습니다.\r\n내일 다시 클리어할 수 있습니다.", game.Message);
             game.Do("press okButton");
-            Assert.Equal("scStage", Scene);
+            Assert.Equal("scStage", Game.Scene);
         }
     }
 
@@ -249,7 +235,7 @@ public class LoveStageTests
             game.Do("key Escape");
             Assert.Equal("위험구역을 벗어나시겠습니까?", game.Message);
             game.Do("press yesButton");
-            Assert.Equal("scStage", Scene);
+            Assert.Equal("scStage", Game.Scene);
             DataTable history = game.Server.State.Tables["STAGEHISTORY"];
             Assert.Equal("LOSE", history.Rows.Cast<DataRow>().Single(r => r["USERID"].ToString() == "bob")["STAGERESULT"].ToString());
             Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));

@@ -90,7 +90,7 @@ public class MailShopTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            Assert.Equal("scCheck", SceneManager.GetActiveScene().name);
+            Assert.Equal("scCheck", Game.Scene);
             Assert.True(Row<scrPreQeust>("preCheck(Clone)").btnComplete.activeSelf);
             Assert.False(Row<scrPreQeust>("preCheck(Clone)#2").btnComplete.activeSelf);
 
@@ -103,11 +103,11 @@ public class MailShopTests
             Assert.False(Row<scrPreQeust>("preCheck(Clone)#2").btnComplete.activeSelf);
 
             game.Do("key Escape");
-            Assert.Equal("scMain", SceneManager.GetActiveScene().name);
+            Assert.Equal("scMain", Game.Scene);
             Assert.False(Row<scrMain>("scMain").btnCheck.transform.Find("imgLight").gameObject.activeSelf);
             clsVar.isDayCheckPopup = true;
             game.Start("scMain");
-            Assert.Equal("scMain", SceneManager.GetActiveScene().name);
+            Assert.Equal("scMain", Game.Scene);
         }
     }
 
@@ -151,7 +151,7 @@ public class MailShopTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            game.Server.State.Tables["USERINFO"].Select("USERID = 'bob' AND INFO_KEY = 'MNY'")[0]["INFO_VALUE"] = "5";
+            game.SetInfo("bob", "MNY", 5);
             game.Start("scShop");
             string screen = game.Do("send SHOP01 btnPurchase_Click", "press yesButton");
 

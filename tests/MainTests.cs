@@ -5,7 +5,6 @@ using Xunit;
 
 public class MainTests
 {
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     static bool Light(string button) { return UnityPlayer.Named(button).transform.Find("imgLight").gameObject.activeSelf; }
 
@@ -105,10 +104,10 @@ public class MainTests
         using (Game game = new Game())
         {
             game.Login("bob");
-            Assert.Equal("scCheck", Scene);
+            Assert.Equal("scCheck", Game.Scene);
 
             game.Do("key Escape");
-            Assert.Equal("scMain", Scene);
+            Assert.Equal("scMain", Game.Scene);
             Assert.Equal("bobnick", game.Text("txtUserName"));
         }
     }
@@ -123,7 +122,7 @@ public class MainTests
             {
                 game.Start("scMain");
                 game.Do("send scMain btn" + menu + "_Click");
-                Assert.Equal("sc" + menu, Scene);
+                Assert.Equal("sc" + menu, Game.Scene);
             }
             Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
         }
@@ -139,10 +138,10 @@ public class MainTests
             Assert.Equal("로그아웃 하시겠습니까??", game.Message);
 
             game.Do("press yesButton");
-            Assert.Equal("scLogin", Scene);
+            Assert.Equal("scLogin", Game.Scene);
             Assert.False(PlayerPrefs.HasKey("ID"));
             game.Start("scLogin");
-            Assert.Equal("scLogin", Scene);
+            Assert.Equal("scLogin", Game.Scene);
         }
     }
 
