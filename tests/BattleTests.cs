@@ -90,7 +90,7 @@ public class BattleTests
         Assert.Equal("rival", battle["ENEMYUSERID"]);
         Assert.Equal("1", battle["ENEMYCREATURENO"]);
         Assert.Equal("2", battle["WEATHERCODE"]);
-        Assert.DoesNotContain(game.Log, l => l.Contains("Exception"));
+        game.AssertNoException();
     }
 
     [Fact]
@@ -181,7 +181,7 @@ public class BattleTests
 
             string screen = game.Start("scRanking");
             Assert.Contains("txtUserName: bobnick\ntxtCnt: 1", screen);
-            Assert.DoesNotContain(game.Log, l => l.Contains("Exception"));
+            game.AssertNoException();
         }
     }
 

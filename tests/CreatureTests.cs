@@ -45,7 +45,7 @@ public class CreatureTests
             Assert.Equal(new[] { "번개쥐", "고급", "불", "150", "40", "20", "40", "20", "볼에 번개를 모으는 크리처입니다." },
                 new[] { "txtCreautreName", "txtGrade", "txtCreatype01", "txtHP", "txtATK", "txtDEF", "txtSPD", "txtINT", "txtDesc" }.Select(game.Text));
             Assert.Equal(new[] { 150f, 40f, 20f, 40f, 20f }, sliders.Select(s => s.value));
-            Assert.DoesNotContain(game.Log, l => l.Contains("Exception"));
+            game.AssertNoException();
         }
     }
 
@@ -75,7 +75,7 @@ public class CreatureTests
             Assert.StartsWith("도구진화\r\n\r\n", game.Text("txtDesc"));
             game.Do("send scCreature btnQFusion_Click");
             Assert.StartsWith("합성진화\r\n\r\n", game.Text("txtDesc"));
-            Assert.DoesNotContain(game.Log, l => l.Contains("Exception"));
+            game.AssertNoException();
         }
     }
 

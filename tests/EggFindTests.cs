@@ -12,10 +12,6 @@ public class EggFindTests
         return UnityPlayer.Named(map).GetComponent<scrPreFind>().btnFind.transform.Find("txtBtnFind").GetComponent<Text>().text;
     }
 
-    static void AssertNoException(Game game)
-    {
-        Assert.DoesNotContain(game.Log, line => line.StartsWith("Exception"));
-    }
 
     [Fact]
     public void Egg_points_move_with_buttons_and_sliders_and_the_help_shows()
@@ -35,7 +31,7 @@ public class EggFindTests
             Assert.Contains("10 Point 투자 시 : 25%", game.Text("txtDesc"));
             game.Do("send scEgg btnQMaxPoint_Click");
             Assert.Contains("최대 15Point 강화 가능합니다.", game.Text("txtDesc"));
-            AssertNoException(game);
+            game.AssertNoException();
         }
     }
 
@@ -80,7 +76,7 @@ public class EggFindTests
             Assert.Equal(new[] { "4000", "48" }, new[] { game.Info("bob", "GOLD"), game.Info("bob", "ITEM000001") });
             Assert.Equal(new[] { "알 생성중", "3초", "2", "1", "1", "4,000" }, new[] { "txtBtnCreate", "txtRemainTime", "txtUsePoint", "txtBaseStack", "txtRareStack", "txtUserGold" }.Select(game.Text));
             Assert.Equal("Egg0", UnityPlayer.Named("imgEgg").GetComponent<RawImage>().texture.name);
-            AssertNoException(game);
+            game.AssertNoException();
         }
     }
 
@@ -119,7 +115,7 @@ public class EggFindTests
             Assert.Equal("scEgg", Game.Scene);
             Assert.Equal("생성 (1000)", game.Text("txtBtnCreate"));
             Assert.Equal(5, game.Sql("EXEC SP_ucFrmCreature_UserCreature @PS_USERID= 'bob'").Rows.Count);
-            AssertNoException(game);
+            game.AssertNoException();
         }
     }
 
@@ -139,7 +135,7 @@ public class EggFindTests
             game.Do("tap");
             Assert.Equal("scEgg", Game.Scene);
             Assert.Equal(4, game.Sql("EXEC SP_ucFrmCreature_UserCreature @PS_USERID= 'bob'").Rows.Count);
-            AssertNoException(game);
+            game.AssertNoException();
         }
     }
 
@@ -162,7 +158,7 @@ public class EggFindTests
             game.Do("send scEgg btnCreate_Click", "press yesButton");
             Assert.Equal("0", game.Info("bob", "ITEM000020"));
             Assert.Equal("ITEM000020", game.Sql("EXEC SP_ucFrmEgg_UserEgg @PS_USERID= 'bob'").Rows[0]["COHESIONITEM"]);
-            AssertNoException(game);
+            game.AssertNoException();
         }
     }
 

@@ -64,6 +64,9 @@ public sealed class Game : IDisposable
 
     public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
+    /// <summary>No script threw (the engine logs what a script throws, as Unity does).</summary>
+    public void AssertNoException() { Assert.DoesNotContain(Log, line => line.Contains("Exception")); }
+
     /// <summary>A user's goods, status or item count in the server's state.</summary>
     public string Info(string user, string key)
     {

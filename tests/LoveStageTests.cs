@@ -62,7 +62,7 @@ public class LoveStageTests
             Assert.Equal("1", game.Text("txtAHp"));
             Assert.Equal("900", game.Text("txtUserExper"));
             Assert.Equal("1", Slot(game)["AHP"].ToString());
-            Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));
+            game.AssertNoException();
         }
     }
 
@@ -238,7 +238,7 @@ public class LoveStageTests
             Assert.Equal("scStage", Game.Scene);
             DataTable history = game.Server.State.Tables["STAGEHISTORY"];
             Assert.Equal("LOSE", history.Rows.Cast<DataRow>().Single(r => r["USERID"].ToString() == "bob")["STAGERESULT"].ToString());
-            Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));
+            game.AssertNoException();
         }
     }
 

@@ -30,7 +30,7 @@ public class MailShopTests
             Assert.Contains("displayText: 메일수령 완료\n    골드 1000 획득", screen);
             Assert.DoesNotContain("txtBtnMail", screen);
             Assert.Equal(0, game.Sql("EXEC SP_ucFrmMail_UserMail @PS_USERID= 'bob'").Rows.Count);
-            Assert.DoesNotContain(game.Log, line => line.StartsWith("Exception"));
+            game.AssertNoException();
         }
     }
 
@@ -217,7 +217,7 @@ public class MailShopTests
             Assert.Contains("txtRanking: 1\ntxtUserName: 라이벌\ntxtCnt: 305\ntxtRanking: 2\ntxtUserName: bobnick\ntxtCnt: 235\n", screen);
             Assert.Equal("com0021", Row<scrPreRanking>("preRackingCreature(Clone)").imgCreature.sprite.name);
             Assert.Equal("com0061", Row<scrPreRanking>("preRackingCreature(Clone)#2").imgCreature.sprite.name);
-            Assert.DoesNotContain(game.Log, line => line.StartsWith("Exception"));
+            game.AssertNoException();
         }
     }
 }

@@ -124,7 +124,7 @@ public class MainTests
                 game.Do("send scMain btn" + menu + "_Click");
                 Assert.Equal("sc" + menu, Game.Scene);
             }
-            Assert.DoesNotContain(game.Log, line => line.Contains("Exception"));
+            game.AssertNoException();
         }
     }
 
