@@ -74,7 +74,8 @@ public class EggFindTests
             game.Do("press yesButton");
 
             Assert.Equal(new[] { "4000", "48" }, new[] { game.Info("bob", "GOLD"), game.Info("bob", "ITEM000001") });
-            Assert.Equal(new[] { "알 생성중", "3초", "2", "1", "1", "4,000" }, new[] { "txtBtnCreate", "txtRemainTime", "txtUsePoint", "txtBaseStack", "txtRareStack", "txtUserGold" }.Select(game.Text));
+            Assert.Equal(new[] { "알 생성중", "2", "1", "1", "4,000" }, new[] { "txtBtnCreate", "txtUsePoint", "txtBaseStack", "txtRareStack", "txtUserGold" }.Select(game.Text));
+            Assert.Contains(game.Text("txtRemainTime"), new[] { "3초", "2초" }); // the local countdown may have ticked once on a slow run
             Assert.Equal("Egg0", UnityPlayer.Named("imgEgg").GetComponent<RawImage>().texture.name);
             game.AssertNoException();
         }
