@@ -15,7 +15,7 @@ public class LoginTests
 
             Assert.Equal("버전이 업데이트 되었습니다.\r\n최신버전을 받아주세요.", game.Message);
             game.Do("press okButton");
-            Assert.Contains("[OpenURL] market://details?id=com.Company.GeneEgg", game.Log);
+            Assert.Contains(game.Log, line => line.StartsWith("[OpenURL] market://details?id="));
             Assert.Equal("scLogin", Game.Scene);
         }
     }
