@@ -24,8 +24,9 @@ public class GeneWebservice : System.Web.Services.Protocols.SoapHttpClientProtoc
     public GeneWebservice()
     {
         this.Url = "http://203.0.113.10:50004/GeneWebservice.asmx";
-        if (!string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("GENE_SERVICE_URL"))) {
-            this.Url = System.Environment.GetEnvironmentVariable("GENE_SERVICE_URL");
+        string serviceUrl = System.Environment.GetEnvironmentVariable("GENE_SERVICE_URL");
+        if (!string.IsNullOrEmpty(serviceUrl)) {
+            this.Url = serviceUrl;
         }
     }
 
