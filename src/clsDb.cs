@@ -31,8 +31,9 @@ public class clsDb : MonoBehaviour
 
             return dataReturn;
         }
-        catch(Exception)
+        catch(Exception ee)
         {
+            Debug.LogException(ee);
             return dataReturn;
         }
     }

@@ -14,6 +14,7 @@ public class LoginTests
             game.Start("scLogin");
 
             Assert.Equal("버전이 업데이트 되었습니다.\r\n최신버전을 받아주세요.", game.Message);
+            Assert.Contains("Exception: Error: ConnectFailure (Connection refused)", game.Log);
             game.Do("press okButton");
             Assert.Contains(game.Log, line => line.StartsWith("[OpenURL] market://details?id="));
             Assert.Equal("scLogin", Game.Scene);
