@@ -114,6 +114,11 @@ public class scrMain : MonoBehaviour
 
         DataSet dsRtn = _clsDb.CallProcedure("SP_frmMain_MenuStatus", new string[] { "@PS_USERID|" + clsVar.strUserId });
 
+        if (dsRtn == null || dsRtn.Tables.Count < 3 || dsRtn.Tables[0].Rows.Count == 0 || dsRtn.Tables[1].Rows.Count == 0 || dsRtn.Tables[2].Rows.Count == 0)
+        {
+            return;
+        }
+
         if (dsRtn.Tables[0].Rows[0]["MAIL"].ToString() == "Y")
         {
             btnMail.transform.Find("imgLight").GetComponent<RawImage>().gameObject.SetActive(true);
