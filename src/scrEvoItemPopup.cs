@@ -149,7 +149,11 @@ public class scrEvoItemPopup : MonoBehaviour
         }
 
         DataSet dataSet = null;
-        dataSet = _clsDb.CallProcedure("SP_ucFrmCreature_CreatureEvoItem", new string[] { "@PS_USERID|" + clsVar.strUserId, "@PI_CREATURENO|", "@PS_EVOTYPE|ITEM" });
+        dataSet = _clsDb.CallProcedure("SP_ucFrmCreature_CreatureEvoItem", new string[] { "@PS_USERID|" + clsVar.strUserId, "@PI_CREATURENO|" + DataInfo["CREATURENO"].ToString(), "@PS_EVOTYPE|ITEM" });
+        if (dataSet == null || dataSet.Tables.Count == 0 || dataSet.Tables[0].Rows.Count == 0)
+        {
+            return;
+        }
         ModalPanel.MessageBox(null, string.Empty, "[" + strSelectItemName + "]을(를) " + txtItemCount.text + "개 사용하여\r\n진화를 시도하시겠습니까?\r\n\r\n" + dataSet.Tables[0].Rows[0]["MSG"].ToString().Replace("\\r\\n", "\r\n") + "\r\n(조건에 맞는 진화가 없어도 도구는 소모됩니다.)", MessageBoxItemEvoYes, MessageBoxNo, null, null, false, "YesNo");
     }
 
