@@ -223,9 +223,12 @@ public class scrCreature : UnityEngine.MonoBehaviour {
 		}
 		else
 		{
-			// The evolve cost message is read from the first row without checking it, so this
-			// needs a non-empty result.
+			// The evolve cost message is read from the first row; without one no dialog is shown.
 			System.Data.DataSet DS_CHECKGENEEVOINFO = _clsDb.CallProcedure("SP_ucFrmCreature_CreatureEvoItem", "@PS_USERID|" + clsVar.strUserId, "@PI_CREATURENO|" + drSelectCreature["CREATURENO"], "@PS_EVOTYPE|GENE");
+			if (DS_CHECKGENEEVOINFO == null || DS_CHECKGENEEVOINFO.Tables.Count == 0 || DS_CHECKGENEEVOINFO.Tables[0].Rows.Count == 0)
+			{
+				return;
+			}
 			
 			ModalPanel.MessageBox(null, string.Empty, "[" + drSelectCreature["CREATURENAME"].ToString() + "] 크리처를 진화하시겠습니까?\r\n\r\n" + DS_CHECKGENEEVOINFO.Tables[0].Rows[0]["MSG"].ToString().Replace("\\r\\n","\r\n"), MessageBoxGeneEvoYes, MessageBoxNo, null, null, false, "YesNo");
 		}

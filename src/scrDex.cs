@@ -94,6 +94,10 @@ public class scrDex : UnityEngine.MonoBehaviour {
 
 	private void CreateucDexCreature(string strCreatureGroup) {
 		txtDesc.text = string.Empty;
+		if (DS_CREATUREINDEX == null || DS_CREATUREINDEX.Tables.Count == 0)
+		{
+			return;
+		}
 		// The group code is put straight into the DataTable filter expression, so a code
 		// containing a quote would break the expression.
 		System.Data.DataRow[] drArrayCreatureIndex = DS_CREATUREINDEX.Tables[0].Select("CREATUREGROUPCODE = '" + strCreatureGroup + "'");

@@ -109,7 +109,7 @@ public class scrEgg : MonoBehaviour
             {
                 strRemainTime = Convert.ToString(Convert.ToInt32(strRemainTime) - Math.Floor(Convert.ToDouble(floatTime)));
                 timer1_Tick();
-                floatTime = 0f;
+                floatTime -= Convert.ToSingle(Math.Floor(Convert.ToDouble(floatTime)));
             }
         }
 
@@ -454,7 +454,7 @@ public class scrEgg : MonoBehaviour
                 imgEgg.texture = Resources.Load<Texture2D>("Image/Egg/Egg6");
             } else
             {
-                imgEgg.texture = Resources.Load<Texture2D>("Image/Egg/Egg0");
+                imgEgg.texture = Resources.Load<Texture2D>("Image/Egg/Egg5");
             }
 
 

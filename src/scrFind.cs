@@ -166,6 +166,10 @@ public class scrFind : MonoBehaviour
 				, "@PS_USERID|"+clsVar.strUserId
 				, "@PS_MAPCODE|"+strSelectMapCode
 				);
+			if (dsResult == null || dsResult.Tables.Count == 0 || dsResult.Tables[0].Rows.Count == 0)
+			{
+				return;
+			}
 
 			this.ModalPanel.MessageBox(null, string.Empty, "즉시완료 하시겠습니까?\r\n\r\n 다이아["+dsResult.Tables [0].Rows [0] ["NEEDDIA"].ToString()+"]개가 소모 됩니다.", MessageBoxCompleteYes, MessageBoxCompleteNo, null, null, false, "YesNo");
 		}

@@ -15,7 +15,7 @@ public class scrIdleSprite : MonoBehaviour
     {
         SpriteRenderer spriteCreature = GetComponent<SpriteRenderer>();
         Animator anim = GetComponent<Animator>();
-        if (!string.IsNullOrEmpty(strImgPathName) && spriteCreature)
+        if (!string.IsNullOrEmpty(strImgPathName) && spriteCreature && spriteCreature.sprite)
         {
             Sprite[] sprBatchAssets = Resources.LoadAll<Sprite>(strImgPathName);
             if (sprBatchAssets != null)

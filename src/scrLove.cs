@@ -306,6 +306,11 @@ public class scrLove : MonoBehaviour
     {
         DataSet ds = new DataSet();
         ds = _clsDb.CallProcedure("SP_ucFrmLove_DELETE_LoveCreature", new string[] { "@PS_USERID|" + clsVar.strUserId, "@PI_LOVESEQ|" + drSelectCreature["LOVESEQ"].ToString(), "@PI_CREATURENO|" + drSelectCreature["CREATURENO"].ToString() });
+        if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0 || ds.Tables[0].Rows[0]["RTN_CODE"].ToString() != "@OK")
+        {
+            DisplayManager.DisplayMessage("애정취소 실패");
+            return;
+        }
 
         Destroy(GameObject.Find("preCreatureStat" + drSelectCreature["LOVESEQ"].ToString()).gameObject);
         Destroy(GameObject.Find("prePlayer" + drSelectCreature["LOVESEQ"].ToString()).gameObject);

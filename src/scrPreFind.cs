@@ -56,7 +56,7 @@ public class scrPreFind : MonoBehaviour
                 if (Math.Floor(Convert.ToDouble(floatTime)) >= 1)
                 {
                     strRemainTime = Convert.ToString(Convert.ToInt32(strRemainTime) - Convert.ToInt32(Math.Floor(Convert.ToDouble(floatTime))));
-                    floatTime = 0f;
+                    floatTime -= Convert.ToSingle(Math.Floor(Convert.ToDouble(floatTime)));
                 }
             }
 
