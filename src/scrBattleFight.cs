@@ -418,8 +418,8 @@ public class scrBattleFight : MonoBehaviour
             "@PI_BATTLESEQ|1",
             "@PS_BATTLERESULT|" + strResult,
             "@PI_BATTLETIME|" + Convert.ToInt16(Math.Round(floatBattleTime, 0)),
-            "@PS_ENEMYUSERID|" + drEnemy["USERID"].ToString(),
-            "@PS_ENEMYCREATURENO|" + drEnemy["CREATURENO"].ToString(),
+            "@PS_ENEMYUSERID|" + drEnemy?["USERID"].ToString(),
+            "@PS_ENEMYCREATURENO|" + drEnemy?["CREATURENO"].ToString(),
             "@PS_WEATHERCODE|" + strSelectWeather
         });
     }

@@ -447,8 +447,8 @@ public class scrBattleRun : MonoBehaviour
                                 "@PI_BATTLESEQ|" + "1",
                                 "@PS_BATTLERESULT|" + strResult,
                                 "@PI_BATTLETIME|" + Convert.ToInt16(System.Math.Round(floatBattleTime)),
-                                "@PS_ENEMYUSERID|" + drEnemy["USERID"].ToString(),
-                                "@PS_ENEMYCREATURENO|" + drEnemy["CREATURENO"].ToString(),
+                                "@PS_ENEMYUSERID|" + drEnemy?["USERID"].ToString(),
+                                "@PS_ENEMYCREATURENO|" + drEnemy?["CREATURENO"].ToString(),
                                 "@PS_WEATHERCODE|" + strSelectWeather
                             });
     }

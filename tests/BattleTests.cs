@@ -156,6 +156,25 @@ public class BattleTests
         }
     }
 
+    [Theory]
+    [InlineData(0, "scBattleRun")]
+    [InlineData(1, "scBattleLine")]
+    [InlineData(2, "scBattleFight")]
+    public void Escape_while_the_weather_turns_records_the_loss_and_leaves(int battlesBefore, string scene)
+    {
+        using (Game game = Lobby(battlesBefore))
+        {
+            game.Do("send scBattle btnBattle_Click");
+            Assert.Equal(scene, Game.Scene);
+
+            game.Do("key Escape", "press yesButton");
+
+            Assert.Equal("scBattle", Game.Scene);
+            Assert.Equal("LOSE", LastBattle(game)["BATTLERESULT"]);
+            game.AssertNoException();
+        }
+    }
+
     [Fact]
     public void Line_battle_drains_health_until_one_side_loses_and_the_win_shows_in_the_ranking()
     {
