@@ -55,8 +55,8 @@ public class scrStageBattle : MonoBehaviour {
 
     private ParticleSystem particle        = null;
     
-    GameObject[] gGoPlayer = null;
-    GameObject[] gGoEnemy = null;
+    GameObject[] gGoPlayer = new GameObject[0];
+    GameObject[] gGoEnemy = new GameObject[0];
 
     private ModalPanel ModalPanel            = null;
     private DisplayManager DisplayManager                  = null;
@@ -333,7 +333,7 @@ public class scrStageBattle : MonoBehaviour {
 
         float floatEnemyHp = 0;
         for (int nRow = 0; nRow < gGoEnemy.Length; nRow++) {
-            if (gGoEnemy[nRow].GetComponent<scrStageEnemy>().floatHP <= 0) {
+            if (gGoEnemy[nRow] == null || gGoEnemy[nRow].GetComponent<scrStageEnemy>().floatHP <= 0) {
                 floatEnemyHp = floatEnemyHp + 0;
             } else {
                 floatEnemyHp = floatEnemyHp + gGoEnemy[nRow].GetComponent<scrStageEnemy>().floatHP;

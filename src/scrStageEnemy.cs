@@ -76,7 +76,7 @@ public class scrStageEnemy : MonoBehaviour
         // Fell off the stage: its stat panel is removed along with the enemy.
         if (transform.position.y < -10)
         {
-            GameObject goCreatureStat = GameObject.Find("preCreatureStatEnemy");
+            GameObject goCreatureStat = GameObject.Find("preCreatureStatEnemy" + name.Replace("preEnemy", string.Empty));
             Destroy(goCreatureStat.gameObject);
             Destroy(gameObject);
         }

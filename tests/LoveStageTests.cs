@@ -243,6 +243,20 @@ public class LoveStageTests
     }
 
     [Fact]
+    public void Stage_fight_that_gets_no_fighters_ends_and_leaves_on_a_tap()
+    {
+        using (Game game = new Game(withServer: false))
+        {
+            game.Start("scStageBattle");
+            game.Do("wait 1.2");
+            Assert.Equal("무승부", game.Text("txtCountDown"));
+            game.AssertNoException();
+            game.Do("tap");
+            Assert.Equal("scStage", Game.Scene);
+        }
+    }
+
+    [Fact]
     public void Love_creature_that_rolls_stand_stands_still()
     {
         using (Game game = Love())
