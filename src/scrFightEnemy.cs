@@ -181,7 +181,7 @@ public class scrFightEnemy : MonoBehaviour {
                                     // sprite's resolution. Example: a sprite 0.65 units wide gets
                                     // scale 2.
                                     goPreSkill.transform.localScale = new UnityEngine.Vector3(1.3f / spriteSkillImg.bounds.size.x, 1.3f / spriteSkillImg.bounds.size.y, 1f);
-                                    goPreSkill.GetComponent<BoxCollider2D>().size = goPreSkill.transform.localScale;
+                                    goPreSkill.GetComponent<BoxCollider2D>().size = spriteSkillImg.bounds.size;
                                     break;
                                 case "SHIELD":
                                     GameObject goShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation, transform) as GameObject;
@@ -214,7 +214,7 @@ public class scrFightEnemy : MonoBehaviour {
                 rank1PreSkill.GetComponent<SpriteRenderer>().sprite = spriteSkillImg2;
                 rank1PreSkill.tag = "EnemyAttack";
                 rank1PreSkill.transform.localScale = new UnityEngine.Vector3(1.3f / spriteSkillImg2.bounds.size.x, 1.3f / spriteSkillImg2.bounds.size.y, 1.3f);
-                rank1PreSkill.GetComponent<BoxCollider2D>().size = rank1PreSkill.transform.localScale;
+                rank1PreSkill.GetComponent<BoxCollider2D>().size = spriteSkillImg2.bounds.size;
                 animator.SetTrigger("Attack");
             }
             else

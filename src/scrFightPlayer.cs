@@ -187,7 +187,7 @@ public class scrFightPlayer: MonoBehaviour
                                     goPreSkill.GetComponent<SpriteRenderer>().sprite = spriteSkillImg;
                                     goPreSkill.tag = "PlayerAttack";
                                     goPreSkill.transform.localScale = new UnityEngine.Vector3(1.3f / spriteSkillImg.bounds.size.x, 1.3f / spriteSkillImg.bounds.size.y, 1f);
-                                    goPreSkill.GetComponent<BoxCollider2D>().size = goPreSkill.transform.localScale;
+                                    goPreSkill.GetComponent<BoxCollider2D>().size = spriteSkillImg.bounds.size;
                                     break;
                                 case "SHIELD":
                                     GameObject goShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation,transform) as GameObject;
@@ -222,7 +222,7 @@ public class scrFightPlayer: MonoBehaviour
                 // 1.3 divided by the sprite's size at scale 1 gives an effect about 1.3 units
                 // wide; a sprite 0.65 units wide gets scale 2.
                 rank1PreSkill.transform.localScale = new UnityEngine.Vector3(1.3f / spriteSkillImg2.bounds.size.x, 1.3f / spriteSkillImg2.bounds.size.y,1f);
-                rank1PreSkill.GetComponent<BoxCollider2D>().size = rank1PreSkill.transform.localScale;
+                rank1PreSkill.GetComponent<BoxCollider2D>().size = spriteSkillImg2.bounds.size;
                 animator.SetTrigger("Attack");
             }
             else

@@ -189,7 +189,7 @@ public class scrStageEnemy : MonoBehaviour
                                     // Scales the sprite to 1.3 units regardless of its texture
                                     // size. For example, a sprite 0.65 units wide gets x scale 2.
                                     goSkillDebuf.transform.localScale = new Vector3(1.3f / SPSkillDeBuf.bounds.size.x, 1.3f / SPSkillDeBuf.bounds.size.y, 1.3f);
-                                    goSkillDebuf.GetComponent<BoxCollider2D>().size = preSkill.transform.localScale;
+                                    goSkillDebuf.GetComponent<BoxCollider2D>().size = SPSkillDeBuf.bounds.size;
                                     break;
 
                                 case "SHIELD":
@@ -224,7 +224,7 @@ public class scrStageEnemy : MonoBehaviour
                 goSkill.GetComponent<SpriteRenderer>().sprite = SPSkill;
                 goSkill.tag = "EnemyAttack";
                 goSkill.transform.localScale = new Vector3(1.3f / SPSkill.bounds.size.x, 1.3f / SPSkill.bounds.size.y, 1.3f);
-                goSkill.GetComponent<BoxCollider2D>().size = preSkill.transform.localScale;
+                goSkill.GetComponent<BoxCollider2D>().size = SPSkill.bounds.size;
                 anim.SetTrigger("Attack");
             }
             else

@@ -194,9 +194,10 @@ public class scrStagePlayer : MonoBehaviour
                                     goInsDeteSkill.GetComponent<SpriteRenderer>().sprite = spSkilMap;
                                     goInsDeteSkill.tag = "PlayerAttack";
                                     // The skill shot is sized to 1.3 units whatever its sprite's
-                                    // size. The collider size is then set to that scale.
+                                    // size. The collider takes the sprite's own size, so the scale
+                                    // makes it 1.3 units too.
                                     goInsDeteSkill.transform.localScale = new Vector3(1.3f / spSkilMap.bounds.size.x, 1.3f / spSkilMap.bounds.size.y, 1f);
-                                    goInsDeteSkill.GetComponent<BoxCollider2D>().size = goInsDeteSkill.transform.localScale;
+                                    goInsDeteSkill.GetComponent<BoxCollider2D>().size = spSkilMap.bounds.size;
                                     break;
                                 case "SHIELD":
                                     GameObject goInsShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation, transform);
@@ -228,7 +229,7 @@ public class scrStagePlayer : MonoBehaviour
                 goDfltInsDeteSkill.GetComponent<SpriteRenderer>().sprite = dfltSpSkilMap;
                 goDfltInsDeteSkill.tag = "PlayerAttack";
                 goDfltInsDeteSkill.transform.localScale = new Vector3(1.3f / dfltSpSkilMap.bounds.size.x, 1.3f / dfltSpSkilMap.bounds.size.y, 1f);
-                goDfltInsDeteSkill.GetComponent<BoxCollider2D>().size = goDfltInsDeteSkill.transform.localScale;
+                goDfltInsDeteSkill.GetComponent<BoxCollider2D>().size = dfltSpSkilMap.bounds.size;
 
                 animator.SetTrigger("Attack");
             }
