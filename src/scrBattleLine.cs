@@ -366,8 +366,8 @@ public class scrBattleLine : MonoBehaviour
             scrRunEnemy scrEnemy = objEnemy.GetComponent<scrRunEnemy>();
 
             floatBattleTime += Time.deltaTime;
-            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp + Time.deltaTime);
-            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp + Time.deltaTime);
+            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp * Time.deltaTime);
+            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp * Time.deltaTime);
 
             GameObject.Find("preCreatureStatPlayer").transform.Find("PlayerHp").GetComponent<Slider>().value = scrPlayer.floatHP;
             GameObject.Find("preCreatureStatEnemy").transform.Find("PlayerHp").GetComponent<Slider>().value = scrEnemy.floatHP;

@@ -344,8 +344,8 @@ public class scrBattleRun : MonoBehaviour
             scrPlayer.isAttack = true;
             scrEnemy.isAttack = true;
 
-            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp + Time.deltaTime);
-            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp + Time.deltaTime);
+            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp * Time.deltaTime);
+            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp * Time.deltaTime);
 
             GameObject.Find("preCreatureStatPlayer").transform.Find("PlayerHp").GetComponent<Slider>().value = scrPlayer.floatHP;
             GameObject.Find("preCreatureStatEnemy").transform.Find("PlayerHp").GetComponent<Slider>().value = scrEnemy.floatHP;

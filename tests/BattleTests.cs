@@ -175,6 +175,29 @@ public class BattleTests
         }
     }
 
+    [Theory]
+    [InlineData(0, "scBattleRun")]
+    [InlineData(1, "scBattleLine")]
+    public void Health_drains_by_the_second_also_at_ten_frames_a_second(int battlesBefore, string scene)
+    {
+        using (Game game = Lobby(battlesBefore))
+        {
+            Creature(game, "bob", "2")["HP"] = "500";
+            Creature(game, "rival", "1")["HP"] = "500";
+            game.Do("send scBattle btnBattle_Click", "send " + scene + " btnWeather_Click", "wait 4.5");
+            scrRunPlayer player = UnityPlayer.Named("prePlayer").GetComponent<scrRunPlayer>();
+            float hp = player.floatHP, time = Time.time;
+
+            for (int frame = 0; frame < 10; frame++)
+            {
+                System.Threading.Thread.Sleep(100);
+                PlayerLoop.RunFrame();
+            }
+
+            Assert.InRange((hp - player.floatHP) / (Time.time - time), 59f, 61f);
+        }
+    }
+
     [Fact]
     public void Line_battle_drains_health_until_one_side_loses_and_the_win_shows_in_the_ranking()
     {

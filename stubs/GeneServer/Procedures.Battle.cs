@@ -164,7 +164,7 @@ public partial class GeneServer
 
     DataSet SP_ucFrmBattle_FightBattleCreature(Dictionary<string, string> p) { return BattleFighters(p["PS_USERID"], p["PI_WEATHERCODE02"]); }
 
-    /// <summary>T0 the weather faces (CODE group WEATHER), T1 HP used per frame, T2 attack cool-down base, T3 skill cool-down base.</summary>
+    /// <summary>T0 the weather faces (CODE group WEATHER), T1 HP used per second, T2 attack cool-down base, T3 skill cool-down base.</summary>
     DataSet BattleCont()
     {
         DataTable weather = NewTable("CODE", "NAME");
@@ -173,7 +173,7 @@ public partial class GeneServer
             AddRow(weather, row["CODE"], row["NAME"]);
         }
         DataTable useHp = NewTable("NAME");
-        AddRow(useHp, Code("BATTLE", "USEHP", "1"));
+        AddRow(useHp, Code("BATTLE", "USEHP", "60"));
         DataTable attack = NewTable("NAME");
         AddRow(attack, Code("BATTLE", "ADJATK", "60"));
         DataTable skill = NewTable("NAME");
