@@ -171,7 +171,7 @@ public class scrBattleRun : MonoBehaviour
             scrEnemy.floatAtk = float.Parse(drEnemy["ATK"].ToString());
             scrEnemy.floatDef = float.Parse(drEnemy["DEF"].ToString());
             scrEnemy.intInt = int.Parse(drEnemy["INT"].ToString());
-            scrPlayer.floatAdjSkill = intAdjSkill;
+            scrEnemy.floatAdjSkill = intAdjSkill;
             scrEnemy.jumpVelocity = new Vector2(0f, 5f);
 
             gPlayerStat = null;

@@ -263,7 +263,7 @@ public class scrFightEnemy : MonoBehaviour {
         // part is capped at the row's maximum HP.
         float floatHealSec = floatHeal / 5;
         // A total of zero or less skips the loop and clears the icon at once.
-        while (floatHeal > 0)
+        while (floatHeal > floatHealSec / 2)
         {
             if (floatHP + floatHealSec > float.Parse(drInfo["HP"].ToString()))
             {

@@ -194,7 +194,7 @@ public class scrRunEnemy : MonoBehaviour {
         // The heal is split into five steps 0.2 seconds apart, about one second in all, and HP is
         // capped at the table HP at each step.
         float floatHealSec = floatHeal / 5;
-        while (floatHeal > 0) {
+        while (floatHeal > floatHealSec / 2) {
             if (floatHP + floatHealSec > float.Parse(drInfo["HP"].ToString())) {
                 floatHP = float.Parse(drInfo["HP"].ToString());
             } else {

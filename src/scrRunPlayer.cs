@@ -173,10 +173,10 @@ public class scrRunPlayer : MonoBehaviour {
     IEnumerator HealSkill(float floatHeal) {
         isSpecialSkill = true;
         var goCreatureState = GameObject.Find("preCreatureStatPlayer" + name.Replace("prePlayer", string.Empty));
-        // Five steps of one fifth each; floating-point leftovers can add a sixth tiny step before
-        // floatHeal reaches zero.
+        // Five steps of one fifth each; the loop ends once less than half a step is left, so
+        // floating-point leftovers add no sixth step.
         float floatHealSec = floatHeal / 5;
-        while (floatHeal > 0) {
+        while (floatHeal > floatHealSec / 2) {
             if (floatHP + floatHealSec > float.Parse(drInfo["HP"].ToString())) {
                 floatHP = float.Parse(drInfo["HP"].ToString());
             } else {

@@ -280,7 +280,7 @@ public class scrStageEnemy : MonoBehaviour
         // 22 heals 4.4 per tick.
         float floatHealSec = floatHeal / 5;
 
-        while (floatHeal > 0)
+        while (floatHeal > floatHealSec / 2)
         {
             if ((floatHP + floatHealSec) > float.Parse(drInfo["HP"].ToString()))
             {

@@ -292,7 +292,7 @@ public class scrStagePlayer : MonoBehaviour
         // 50-point example gives 10 per tick.
         float floatHealSec = floatHeal / 5f;
 
-        while (floatHeal > 0f)
+        while (floatHeal > floatHealSec / 2f)
         {
             // Healing never raises HP above the base HP in drInfo. A tick that would overshoot
             // sets HP to that cap.
