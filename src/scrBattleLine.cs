@@ -366,8 +366,8 @@ public class scrBattleLine : MonoBehaviour
             scrRunEnemy scrEnemy = objEnemy.GetComponent<scrRunEnemy>();
 
             floatBattleTime += Time.deltaTime;
-            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp + Time.deltaTime);
-            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp + Time.deltaTime);
+            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp * Time.deltaTime);
+            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp * Time.deltaTime);
 
             GameObject.Find("preCreatureStatPlayer").transform.Find("PlayerHp").GetComponent<Slider>().value = scrPlayer.floatHP;
             GameObject.Find("preCreatureStatEnemy").transform.Find("PlayerHp").GetComponent<Slider>().value = scrEnemy.floatHP;
@@ -477,8 +477,8 @@ public class scrBattleLine : MonoBehaviour
                                                         , "@PI_BATTLESEQ|1"
                                                         , "@PS_BATTLERESULT|" +  strResult
                                                         , "@PI_BATTLETIME|" +  Convert.ToInt16(Math.Round(floatBattleTime))
-                                                        , "@PS_ENEMYUSERID|" +  drEnemy["USERID"].ToString()
-                                                        , "@PS_ENEMYCREATURENO|" +  drEnemy["CREATURENO"].ToString()
+                                                        , "@PS_ENEMYUSERID|" +  drEnemy?["USERID"].ToString()
+                                                        , "@PS_ENEMYCREATURENO|" +  drEnemy?["CREATURENO"].ToString()
                                                         , "@PS_WEATHERCODE|" +  strSelectWeather});
     }
     #endregion

@@ -171,7 +171,7 @@ public class scrBattleRun : MonoBehaviour
             scrEnemy.floatAtk = float.Parse(drEnemy["ATK"].ToString());
             scrEnemy.floatDef = float.Parse(drEnemy["DEF"].ToString());
             scrEnemy.intInt = int.Parse(drEnemy["INT"].ToString());
-            scrPlayer.floatAdjSkill = intAdjSkill;
+            scrEnemy.floatAdjSkill = intAdjSkill;
             scrEnemy.jumpVelocity = new Vector2(0f, 5f);
 
             gPlayerStat = null;
@@ -344,8 +344,8 @@ public class scrBattleRun : MonoBehaviour
             scrPlayer.isAttack = true;
             scrEnemy.isAttack = true;
 
-            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp + Time.deltaTime);
-            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp + Time.deltaTime);
+            scrPlayer.floatHP = scrPlayer.floatHP - (intUseHp * Time.deltaTime);
+            scrEnemy.floatHP = scrEnemy.floatHP - (intUseHp * Time.deltaTime);
 
             GameObject.Find("preCreatureStatPlayer").transform.Find("PlayerHp").GetComponent<Slider>().value = scrPlayer.floatHP;
             GameObject.Find("preCreatureStatEnemy").transform.Find("PlayerHp").GetComponent<Slider>().value = scrEnemy.floatHP;
@@ -447,8 +447,8 @@ public class scrBattleRun : MonoBehaviour
                                 "@PI_BATTLESEQ|" + "1",
                                 "@PS_BATTLERESULT|" + strResult,
                                 "@PI_BATTLETIME|" + Convert.ToInt16(System.Math.Round(floatBattleTime)),
-                                "@PS_ENEMYUSERID|" + drEnemy["USERID"].ToString(),
-                                "@PS_ENEMYCREATURENO|" + drEnemy["CREATURENO"].ToString(),
+                                "@PS_ENEMYUSERID|" + drEnemy?["USERID"].ToString(),
+                                "@PS_ENEMYCREATURENO|" + drEnemy?["CREATURENO"].ToString(),
                                 "@PS_WEATHERCODE|" + strSelectWeather
                             });
     }
