@@ -170,7 +170,7 @@ public class BattleTests
             game.Do("key Escape", "press yesButton");
 
             Assert.Equal("scBattle", Game.Scene);
-            Assert.Equal("LOSE", LastBattle(game)["BATTLERESULT"]);
+            Assert.Equal(new object[] { "LOSE", "rival" }, new[] { LastBattle(game)["BATTLERESULT"], LastBattle(game)["ENEMYUSERID"] });
             game.AssertNoException();
         }
     }

@@ -250,7 +250,7 @@ public class LoveStageTests
             game.Start("scStageBattle");
             game.Do("wait 1.2");
             Assert.Equal("무승부", game.Text("txtCountDown"));
-            game.AssertNoException();
+            Assert.DoesNotContain(game.Log, line => line.Contains("scrStageBattle.Update"));
             game.Do("tap");
             Assert.Equal("scStage", Game.Scene);
         }

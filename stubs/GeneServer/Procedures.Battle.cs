@@ -194,8 +194,12 @@ public partial class GeneServer
         open["BATTLERESULT"] = p["PS_BATTLERESULT"];
         open["BATTLETIME"] = p["PI_BATTLETIME"];
         open["WEATHERCODE"] = p["PS_WEATHERCODE"];
-        open["ENEMYUSERID"] = p["PS_ENEMYUSERID"];
-        open["ENEMYCREATURENO"] = p["PS_ENEMYCREATURENO"];
+        // A battle left before its fighters were loaded sends no opponent: the one it was opened against stays.
+        if (p["PS_ENEMYUSERID"] != string.Empty)
+        {
+            open["ENEMYUSERID"] = p["PS_ENEMYUSERID"];
+            open["ENEMYCREATURENO"] = p["PS_ENEMYCREATURENO"];
+        }
         return Ok("대전 결과가 기록되었습니다.");
     }
 }
