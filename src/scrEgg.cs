@@ -525,7 +525,7 @@ public class scrEgg : MonoBehaviour
 
     }
 
-    bool PlusStackBar(Text txtStack, Button btnPlusStack, Button btnMinusStack, int intMaxPoint)
+    bool PlusStackBar(Text txtStack, Button btnPlusStack, Button btnMinusStack, int intMaxStack)
     {
         bool retValue = false;
 
@@ -559,7 +559,7 @@ public class scrEgg : MonoBehaviour
             return retValue;
         }
 
-        if (Convert.ToInt16(txtStack.text) < intMaxPoint)
+        if (Convert.ToInt16(txtStack.text) < intMaxStack)
         {
             txtStack.text = Convert.ToString(Convert.ToInt16(txtStack.text) + 1);
             btnMinusStack.enabled = true;
@@ -568,9 +568,9 @@ public class scrEgg : MonoBehaviour
             txtRemainPoint.text = Convert.ToString(Convert.ToInt16(txtRemainPoint.text) - 1);
             txtUsePoint.text = Convert.ToString(Convert.ToInt16(txtUsePoint.text) + 1);
 
-            if (Convert.ToInt16(txtStack.text) >= intMaxPoint)
+            if (Convert.ToInt16(txtStack.text) >= intMaxStack)
             {
-                txtStack.text = intMaxPoint.ToString();
+                txtStack.text = intMaxStack.ToString();
                 btnPlusStack.enabled = false;
                 btnPlusStack.GetComponent<Image>().color = clsVar.colorDisable;
             }
@@ -747,7 +747,7 @@ public class scrEgg : MonoBehaviour
     public void sliderBase_ValueChanged()
     {
 
-        CalcSliderChangeValue(txtBaseStack, sliderBase, btnPlusBasePoint, btnMinusBasePoint,10);
+        CalcSliderChangeValue(txtBaseStack, sliderBase, btnPlusBasePoint, btnMinusBasePoint, intBaseMax);
 
         txtPerBase.text = Convert.ToString(intEggBase + (Convert.ToInt16(txtBaseStack.text) * intBaseRate));
     }
@@ -757,7 +757,7 @@ public class scrEgg : MonoBehaviour
     /// </summary>
     public void sliderStat_ValueChanged()
     {
-        CalcSliderChangeValue(txtStatusStack, sliderStat, btnPlusStatusPoint, btnMinusStatusPoint, 15);
+        CalcSliderChangeValue(txtStatusStack, sliderStat, btnPlusStatusPoint, btnMinusStatusPoint, intStatMax);
 
         txtPerStatus.text = Convert.ToString(intEggStat + (Convert.ToInt16(txtStatusStack.text) * intStatRate));
     }
@@ -767,7 +767,7 @@ public class scrEgg : MonoBehaviour
     /// </summary>
     public void sliderRare_ValueChanged()
     {
-        CalcSliderChangeValue(txtRareStack, sliderRare, btnPlusRarePoint, btnMinusRarePoint, 20);
+        CalcSliderChangeValue(txtRareStack, sliderRare, btnPlusRarePoint, btnMinusRarePoint, intRareMax);
 
         txtPerRare.text = Convert.ToString(intEggRare + (Convert.ToInt16(txtRareStack.text) * intRareRate));
     }
