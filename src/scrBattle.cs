@@ -211,7 +211,7 @@ public class scrBattle : MonoBehaviour {
 			ds = _clsDb.CallProcedure("SP_ucFrmBattle_INSERT_BattleHistory"
 					, "@PS_USERID|" + clsVar.strUserId
 					, "@PI_BATTLESEQ|1"
-					, "@PS_BATTLEFIELD|" + strBattleField.ToString());				
+					, "@PS_BATTLEFIELD|" + strBattleField);				
 			if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0) {
 				if (strBattleField == "1") {
                     UnityEngine.SceneManagement.SceneManager.LoadScene("scBattleRun");

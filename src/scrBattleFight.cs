@@ -221,18 +221,18 @@ public class scrBattleFight : MonoBehaviour
                 break;
             case "3":
                 gTemp01 = Instantiate((GameObject)Resources.Load("Prefabs/particleSnow"), Camera.main.transform);
-                var velocityOverLifetime = this.GetComponent<ParticleSystem>().main;
+                var main = this.GetComponent<ParticleSystem>().main;
                 particle = gTemp01.GetComponent<ParticleSystem>();
                 break;
             case "4":
                 gTemp01 = Instantiate((GameObject)Resources.Load("Prefabs/particleSand"), Camera.main.transform);
-                velocityOverLifetime = this.GetComponent<ParticleSystem>().main;
+                main = this.GetComponent<ParticleSystem>().main;
                 particle = gTemp01.GetComponent<ParticleSystem>();
                 particle.name = "particleSand";
                 break;
             case "5":
                 gTemp01 = Instantiate((GameObject)Resources.Load("Prefabs/particleWind"), Camera.main.transform);
-                velocityOverLifetime = this.GetComponent<ParticleSystem>().main;
+                main = this.GetComponent<ParticleSystem>().main;
                 particle = gTemp01.GetComponent<ParticleSystem>();
                 particle.name = "particleWind";
                 break;

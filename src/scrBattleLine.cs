@@ -83,16 +83,15 @@ public class scrBattleLine : MonoBehaviour
         if (!isGameEnd)
         {
             int intRand = UnityEngine.Random.Range(1, 3);
-            Vector3 v = Vector3.zero;
-            float min = UnityEngine.Random.Range(-3f, 12f);
+            float randomY = UnityEngine.Random.Range(-3f, 12f);
 
             if (intRand == 1)
             {
-                GameObject preObject = Instantiate(preStar, new Vector2(25, min), Quaternion.identity);
+                Instantiate(preStar, new Vector2(25, randomY), Quaternion.identity);
             }
             else
             {
-                GameObject preObject = Instantiate(preStar, new Vector2(-25, min), Quaternion.identity);
+                Instantiate(preStar, new Vector2(-25, randomY), Quaternion.identity);
             }
         }
     }

@@ -79,7 +79,7 @@ public class scrBattleRun : MonoBehaviour
 
             Vector3 creatureLoc = new Vector3(randomX, randomY, 0.0f);
 
-            GameObject gameObstcle = Instantiate(preObstacle, creatureLoc, Quaternion.identity);
+            Instantiate(preObstacle, creatureLoc, Quaternion.identity);
         }
     }
 
@@ -216,13 +216,13 @@ public class scrBattleRun : MonoBehaviour
                 break;
 
             case "2":
-                GameObject particleRain = Instantiate(Resources.Load("Prefabs/particleRain") as GameObject, Camera.main.transform) as GameObject;
+                GameObject particleRain = Instantiate(Resources.Load("Prefabs/particleRain") as GameObject, Camera.main.transform);
                 particle = particleRain.GetComponent<ParticleSystem>();
                 break;
 
             case "3":
                 //눈
-                GameObject particleSnow = Instantiate(Resources.Load("Prefabs/particleSnow") as GameObject, Camera.main.transform) as GameObject;
+                GameObject particleSnow = Instantiate(Resources.Load("Prefabs/particleSnow") as GameObject, Camera.main.transform);
                 ParticleSystem.MainModule mmSnow = base.GetComponent<ParticleSystem>().main;
 
                 particle = particleSnow.GetComponent<ParticleSystem>();
@@ -230,7 +230,7 @@ public class scrBattleRun : MonoBehaviour
 
             case "4":
                 //모래바람
-                GameObject particleSand = Instantiate(Resources.Load("Prefabs/particleSand") as GameObject, Camera.main.transform) as GameObject; // 이미지 불러와서 파티클 시스템에 추가
+                GameObject particleSand = Instantiate(Resources.Load("Prefabs/particleSand") as GameObject, Camera.main.transform); // 이미지 불러와서 파티클 시스템에 추가
                 ParticleSystem.MainModule mmSand = base.GetComponent<ParticleSystem>().main;
 
                 particle = particleSand.GetComponent<ParticleSystem>();
@@ -240,7 +240,7 @@ public class scrBattleRun : MonoBehaviour
             case "5":
                 //강풍
 
-                GameObject particleWind = Instantiate(Resources.Load("Prefabs/particleWind") as GameObject, Camera.main.transform) as GameObject; // 이미지 불러와서 파티클 시스템에 추가
+                GameObject particleWind = Instantiate(Resources.Load("Prefabs/particleWind") as GameObject, Camera.main.transform); // 이미지 불러와서 파티클 시스템에 추가
                 ParticleSystem.MainModule mmWind = base.GetComponent<ParticleSystem>().main;
 
                 particle = particleWind.GetComponent<ParticleSystem>();

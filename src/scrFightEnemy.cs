@@ -60,10 +60,10 @@ public class scrFightEnemy : MonoBehaviour {
 
     if(isCollision_box == true)               //床に接触中かどうか
     {
-      // Runs every rendered frame while grounded. num is 1 to 69999, so the jump chance per frame
+      // Runs every rendered frame while grounded. jumpRandomNum is 1 to 69999, so the jump chance per frame
       // is floatint / 69999; floatint 700 gives about 1%.
-      int num  = UnityEngine.Random.Range(1,70000);
-      if(num <= floatint)
+      int jumpRandomNum = UnityEngine.Random.Range(1,70000);
+      if(jumpRandomNum <= floatint)
       {
         // Only a flag here; Jump applies the impulse in FixedUpdate, inside the physics step.
         isJump = true;
@@ -97,7 +97,7 @@ public class scrFightEnemy : MonoBehaviour {
                 // floatAdjAtk 10, floatSpeed 4 and floatAtk 6 give a rate of 5, so one attack
                 // every 2 seconds. A rate of zero or less never drains it.
                 floatAtkCool = floatAdjAtk;
-                GameObject goPreAttack   = Instantiate(preAttack, new Vector3(transform.position.x, transform.position.y - 0.5f, transform.position.z), transform.rotation) as GameObject;
+                GameObject goPreAttack   = Instantiate(preAttack, new Vector3(transform.position.x, transform.position.y - 0.5f, transform.position.z), transform.rotation);
                 goPreAttack.GetComponent<scrPreAttack>()._Vertor2Satr = Vector2.right;
                 goPreAttack.GetComponent<scrPreAttack>().colorAttack  = _clsUtill.CreType01ToColor(strCreType01);
                 goPreAttack.GetComponent<scrPreAttack>().floatDamage = floatAtk;
@@ -117,11 +117,11 @@ public class scrFightEnemy : MonoBehaviour {
                 // The ordinary skill shot below still fires.
                 if(!isSpecialSkill)
                 {
-                    // Integer Range excludes the top, so num is 1 to 4999 and a special skill
+                    // Integer Range excludes the top, so skillRandomNum is 1 to 4999 and a special skill
                     // rolls with chance floatint / 4999. Example: floatint 50 gives about 1%. At
                     // 4999 or more it always fires; at 0 or less it never does.
-                    int num = UnityEngine.Random.Range(1, 5000);
-                    if (num <= floatint)
+                    int skillRandomNum = UnityEngine.Random.Range(1, 5000);
+                    if (skillRandomNum <= floatint)
                     {                   //特殊スキル発動
                         // SKILLTYPE is a '|' list, so "HEAL|BATK" runs both in one roll. Entries
                         // matching no case, including an empty one, do nothing.
@@ -169,7 +169,7 @@ public class scrFightEnemy : MonoBehaviour {
                                     StartCoroutine("BuffSkill", skillSplit[iii]);
                                     break;
                                 case "DATK":
-                                    GameObject goPreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y - 1, transform.position.z), transform.rotation) as GameObject;
+                                    GameObject goPreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y - 1, transform.position.z), transform.rotation);
                                     Sprite spriteSkillImg = (Sprite)Resources.Load("Image/BattleObject/" + strCreType01 + "Skill", typeof(Sprite));
                                     goPreSkill.GetComponent<scrPreSkill>()._Vertor2Satr = Vector2.right;
                                     goPreSkill.GetComponent<scrPreSkill>().floatDamage = floatint;
@@ -184,7 +184,7 @@ public class scrFightEnemy : MonoBehaviour {
                                     goPreSkill.GetComponent<BoxCollider2D>().size = spriteSkillImg.bounds.size;
                                     break;
                                 case "SHIELD":
-                                    GameObject goShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation, transform) as GameObject;
+                                    GameObject goShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation, transform);
                                     goShield.transform.localScale = new Vector2(2f / goShield.GetComponent<SpriteRenderer>().bounds.size.x, 2f / goShield.GetComponent<SpriteRenderer>().bounds.size.y);
 
                                     goShield.AddComponent<PolygonCollider2D>();
@@ -206,7 +206,7 @@ public class scrFightEnemy : MonoBehaviour {
 
                 // This ordinary shot fires every time the skill cooldown ends, whether or not a
                 // special skill rolled. It deals the current floatint, so a BINT buff raises it.
-                GameObject rank1PreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation) as GameObject;
+                GameObject rank1PreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation);
                 Sprite spriteSkillImg2 = (Sprite)Resources.Load("Image/BattleObject/" + strCreType01 + "Skill", typeof(Sprite));
                 rank1PreSkill.GetComponent<scrPreSkill>()._Vertor2Satr = Vector2.right;
                 rank1PreSkill.GetComponent<scrPreSkill>().floatDamage = floatint;

@@ -107,7 +107,7 @@ public class scrFightPlayer: MonoBehaviour
                 // per second. Example: floatAdjAtk 10, floatSpeed 4 and floatAtk 6 give one attack
                 // every 2 seconds. A rate of zero or less never drains it.
                 floatAtkCool = floatAdjAtk;
-                GameObject goPreAttack = Instantiate(preAttack, new Vector3(transform.position.x, transform.position.y - 0.5f, transform.position.z), transform.rotation) as GameObject;
+                GameObject goPreAttack = Instantiate(preAttack, new Vector3(transform.position.x, transform.position.y - 0.5f, transform.position.z), transform.rotation);
                 goPreAttack.GetComponent<scrPreAttack>()._Vertor2Satr = Vector2.left;
                 goPreAttack.GetComponent<scrPreAttack>().colorAttack  = _clsUtill.CreType01ToColor(strCreType01);
                 goPreAttack.GetComponent<scrPreAttack>().floatDamage  = floatAtk;
@@ -128,11 +128,11 @@ public class scrFightPlayer: MonoBehaviour
                 // still fires.
                 if(!isSpecialSkill)
                 {
-                    // num is 1 to 4999, so a special skill rolls with chance floatint / 4999.
+                    // skillRandomNum is 1 to 4999, so a special skill rolls with chance floatint / 4999.
                     // floatint 50 gives about 1%; 4999 or more always fires, and 0 or less never
                     // does.
-                    int num = UnityEngine.Random.Range(1, 5000);
-                    if (num <= floatint)
+                    int skillRandomNum = UnityEngine.Random.Range(1, 5000);
+                    if (skillRandomNum <= floatint)
                     {                   //特殊スキル発動
                         // SKILLTYPE is a '|' list, so several skills can run in one roll. Unknown
                         // or empty entries do nothing.
@@ -179,7 +179,7 @@ public class scrFightPlayer: MonoBehaviour
                                     StartCoroutine("BuffSkill", skillSplit[iii]);
                                     break;
                                 case "DATK":
-                                    GameObject goPreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y - 1, transform.position.z), transform.rotation) as GameObject;
+                                    GameObject goPreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y - 1, transform.position.z), transform.rotation);
                                     Sprite spriteSkillImg = (Sprite)Resources.Load("Image/BattleObject/" + strCreType01 + "Skill", typeof(Sprite));
                                     goPreSkill.GetComponent<scrPreSkill>()._Vertor2Satr = Vector2.left;
                                     goPreSkill.GetComponent<scrPreSkill>().floatDamage = floatint;
@@ -190,7 +190,7 @@ public class scrFightPlayer: MonoBehaviour
                                     goPreSkill.GetComponent<BoxCollider2D>().size = spriteSkillImg.bounds.size;
                                     break;
                                 case "SHIELD":
-                                    GameObject goShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation,transform) as GameObject;
+                                    GameObject goShield = Instantiate((GameObject)Resources.Load("Prefabs/preShield"), new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation,transform);
                                     goShield.transform.localScale = new Vector2(2f / goShield.GetComponent<SpriteRenderer>().bounds.size.x, 2f / goShield.GetComponent<SpriteRenderer>().bounds.size.y);
 
                                     goShield.AddComponent<PolygonCollider2D>();
@@ -212,7 +212,7 @@ public class scrFightPlayer: MonoBehaviour
 
                 // This fires every time the skill cooldown ends, whether or not a special skill
                 // rolled. It deals the current floatint, so a BINT buff raises it.
-                GameObject rank1PreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation) as GameObject;
+                GameObject rank1PreSkill = Instantiate(preSkill, new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation);
                 Sprite spriteSkillImg2 = (Sprite)Resources.Load("Image/BattleObject/" + strCreType01 + "Skill", typeof(Sprite));
                 rank1PreSkill.GetComponent<scrPreSkill>()._Vertor2Satr = Vector2.left;
                 rank1PreSkill.GetComponent<scrPreSkill>().floatDamage = floatint;

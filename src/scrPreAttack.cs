@@ -66,15 +66,15 @@ public class scrPreAttack : MonoBehaviour
                 //적에 타격대미지(산출방식==임의 계산):공격력*몹방어감쇠
                 if (SceneManager.GetActiveScene().name == "scBattleFight")
                 {
-                    scrFightEnemy ScrtEnemyStat = coll.GetComponent<scrFightEnemy>();
+                    scrFightEnemy ScrtEnemyShield = coll.GetComponent<scrFightEnemy>();
 
                     //몹의 방어력(Def)이 0보다 양수일때
-                    if (ScrtEnemyStat.floatDef >= 0)
+                    if (ScrtEnemyShield.floatDef >= 0)
                     {
                         // For non-negative defence the damage is scaled by 100/(100+Def). For
                         // example, 40 damage against Def 50 gives 40*100/150 = 26.67. At Def 0 the
                         // multiplier is exactly 1.
-                        floatDamage = floatDamage * 100 / (100 + ScrtEnemyStat.floatDef);
+                        floatDamage = floatDamage * 100 / (100 + ScrtEnemyShield.floatDef);
                     }
                     else
                     {
@@ -82,7 +82,7 @@ public class scrPreAttack : MonoBehaviour
                         // and approaches 2 as Def falls, and it meets the other branch at 1 when
                         // Def is 0. For example, Def -50 gives 2-100/150 = 1.33, so 40 becomes
                         // 53.33.
-                        floatDamage = floatDamage * (2-100 / (100 - ScrtEnemyStat.floatDef));
+                        floatDamage = floatDamage * (2-100 / (100 - ScrtEnemyShield.floatDef));
                     }
 
                     // Halving comes after defence on every body hit, so 40 against Def 50 deals
@@ -91,42 +91,42 @@ public class scrPreAttack : MonoBehaviour
                     floatDamage = floatDamage / 2;
 
                     //현재 hp=현재hp - 공격데미지(플레이어공격력*몹방어감쇠)
-                    ScrtEnemyStat.floatHP = ScrtEnemyStat.floatHP - floatDamage;
+                    ScrtEnemyShield.floatHP = ScrtEnemyShield.floatHP - floatDamage;
 
                     //몹Hp바를 몹HP에 반영
                     Slider EnemyHpBar = GameObject.Find("preCreatureStatEnemy" + coll.name.Replace("preEnemy", string.Empty)).transform.Find("PlayerHp").GetComponent<Slider>();
 
                     if (EnemyHpBar != null)
                     {
-                        EnemyHpBar.value = ScrtEnemyStat.floatHP;
+                        EnemyHpBar.value = ScrtEnemyShield.floatHP;
                     }
 
                 }
                 else if (SceneManager.GetActiveScene().name == "scStageBattle")
                 {
-                    scrStageEnemy ScrtEnemyStat = coll.GetComponent<scrStageEnemy>();
+                    scrStageEnemy ScrtEnemyShield = coll.GetComponent<scrStageEnemy>();
 
                     //몹의 방어력(Def)이 0보다 양수일때
-                    if (ScrtEnemyStat.floatDef >= 0)
+                    if (ScrtEnemyShield.floatDef >= 0)
                     {
-                        floatDamage = floatDamage * 100 / (100 + ScrtEnemyStat.floatDef);
+                        floatDamage = floatDamage * 100 / (100 + ScrtEnemyShield.floatDef);
                     }
                     else
                     {
-                        floatDamage = floatDamage * (2-100 / (100 - ScrtEnemyStat.floatDef));
+                        floatDamage = floatDamage * (2-100 / (100 - ScrtEnemyShield.floatDef));
                     }
 
                     floatDamage = floatDamage / 2;
 
                     //현재 hp=현재hp - 공격데미지(플레이어공격력*몹방어감쇠)
-                    ScrtEnemyStat.floatHP = ScrtEnemyStat.floatHP - floatDamage;
+                    ScrtEnemyShield.floatHP = ScrtEnemyShield.floatHP - floatDamage;
 
                     //몹Hp바를 몹HP에 반영
                     Slider EnemyHpBar = GameObject.Find("preCreatureStatEnemy" + coll.name.Replace("preEnemy", string.Empty)).transform.Find("PlayerHp").GetComponent<Slider>();
 
                     if (EnemyHpBar != null)
                     {
-                        EnemyHpBar.value = ScrtEnemyStat.floatHP;
+                        EnemyHpBar.value = ScrtEnemyShield.floatHP;
                     }
                 }               
 
@@ -148,61 +148,61 @@ public class scrPreAttack : MonoBehaviour
                 if (SceneManager.GetActiveScene().name == "scBattleFight")
                 {
 
-                    scrFightPlayer ScrtPlayerStat = coll.GetComponent<scrFightPlayer>();
+                    scrFightPlayer ScrtPlayerShield = coll.GetComponent<scrFightPlayer>();
 
                     //플레이어의 방어력(Def)이 0보다 양수일때
-                    if (ScrtPlayerStat.floatDef >= 0)
+                    if (ScrtPlayerShield.floatDef >= 0)
                     {
-                        floatDamage = floatDamage * 100 / (100 + ScrtPlayerStat.floatDef);
+                        floatDamage = floatDamage * 100 / (100 + ScrtPlayerShield.floatDef);
                     }
                     else
                     {
-                        floatDamage = floatDamage * (2-100 / (100 - ScrtPlayerStat.floatDef));
+                        floatDamage = floatDamage * (2-100 / (100 - ScrtPlayerShield.floatDef));
                     }
 
                     floatDamage = floatDamage / 2;
 
                     //현재 hp=현재hp - 공격데미지(몹공격력*플레이어방어감쇠)
-                    ScrtPlayerStat.floatHP = ScrtPlayerStat.floatHP - floatDamage;
+                    ScrtPlayerShield.floatHP = ScrtPlayerShield.floatHP - floatDamage;
 
                     // The stat panel is found by name. A collider named "prePlayer2" maps to
                     // "preCreatureStatPlayer2".
                     Slider PlayerHpBar = GameObject.Find("preCreatureStatPlayer" + coll.name.Replace("prePlayer", string.Empty)).transform.Find("PlayerHp").GetComponent<Slider>();
 
-                    PlayerHpBar.value = ScrtPlayerStat.floatHP;
+                    PlayerHpBar.value = ScrtPlayerShield.floatHP;
 
                     if (PlayerHpBar != null)
                     {
-                        PlayerHpBar.value = ScrtPlayerStat.floatHP;
+                        PlayerHpBar.value = ScrtPlayerShield.floatHP;
                     }
                 }
                 else if (SceneManager.GetActiveScene().name == "scStageBattle")
                 {
-                    scrStagePlayer ScrtPlayerStat = coll.GetComponent<scrStagePlayer>();
+                    scrStagePlayer ScrtPlayerShield = coll.GetComponent<scrStagePlayer>();
 
                     //플레이어의 방어력(Def)이 0보다 양수일때
-                    if (ScrtPlayerStat.floatDef >= 0)
+                    if (ScrtPlayerShield.floatDef >= 0)
                     {
-                        floatDamage = floatDamage * 100 / (100 + ScrtPlayerStat.floatDef);
+                        floatDamage = floatDamage * 100 / (100 + ScrtPlayerShield.floatDef);
                     }
                     else
                     {
-                        floatDamage = floatDamage * (2-100 / (100 - ScrtPlayerStat.floatDef));
+                        floatDamage = floatDamage * (2-100 / (100 - ScrtPlayerShield.floatDef));
                     }
 
                     floatDamage = floatDamage / 2;
 
                     //현재 hp=현재hp - 공격데미지(몹공격력*플레이어방어감쇠)
-                    ScrtPlayerStat.floatHP = ScrtPlayerStat.floatHP - floatDamage;
+                    ScrtPlayerShield.floatHP = ScrtPlayerShield.floatHP - floatDamage;
 
 
                     Slider PlayerHpBar = GameObject.Find("preCreatureStatPlayer" + coll.name.Replace("prePlayer", string.Empty)).transform.Find("PlayerHp").GetComponent<Slider>();
 
-                    PlayerHpBar.value = ScrtPlayerStat.floatHP;
+                    PlayerHpBar.value = ScrtPlayerShield.floatHP;
 
                     if (PlayerHpBar != null)
                     {
-                        PlayerHpBar.value = ScrtPlayerStat.floatHP;
+                        PlayerHpBar.value = ScrtPlayerShield.floatHP;
                     }
                 }
 
@@ -217,14 +217,14 @@ public class scrPreAttack : MonoBehaviour
             {
                 //충돌한 총알을 Destroy
                 Destroy(gameObject);
-                scrShield ScrtEnemyStat = coll.GetComponent<scrShield>();
+                scrShield ScrtEnemyShield = coll.GetComponent<scrShield>();
 
                 // Shield hits subtract the raw floatDamage, with no defence scaling and no
                 // halving.
-                ScrtEnemyStat.floatHp = ScrtEnemyStat.floatHp - floatDamage;
+                ScrtEnemyShield.floatHp = ScrtEnemyShield.floatHp - floatDamage;
 
                 // The shield is removed once its Hp reaches zero or goes below it.
-                if (ScrtEnemyStat.floatHp <= 0)
+                if (ScrtEnemyShield.floatHp <= 0)
                 {
                     Destroy(coll.gameObject);
                 }
@@ -239,11 +239,11 @@ public class scrPreAttack : MonoBehaviour
             {
                 //충돌한 총알을 Destroy
                 Destroy(gameObject);
-                scrShield ScrtPlayerStat = coll.GetComponent<scrShield>();
+                scrShield ScrtPlayerShield = coll.GetComponent<scrShield>();
 
-                ScrtPlayerStat.floatHp = ScrtPlayerStat.floatHp - floatDamage;
+                ScrtPlayerShield.floatHp = ScrtPlayerShield.floatHp - floatDamage;
 
-                if (ScrtPlayerStat.floatHp <= 0)
+                if (ScrtPlayerShield.floatHp <= 0)
                 {
                     Destroy(coll.gameObject);
                 }

@@ -110,51 +110,45 @@ public class scrStageBattle : MonoBehaviour {
                         // Color takes values in 0..1, so 255 clamps to full strength, and only the
                         // alpha of 0 or 255 decides whether the icon shows.
                         imgWeather.color = new Color(255f, 255f, 255f, 0f);
-                        weatherCode = "6";
                     } else if (weatherCode == "1") {
                         imgWeather.texture = Resources.Load<Texture2D>("Image/Weather/sun");
                         imgWeather.color = new Color(255f, 255f, 255f, 255f);
-                        weatherCode = "1";
                     } else if (weatherCode == "2") {
                         imgWeather.texture = Resources.Load<Texture2D>("Image/Weather/rain");
                         imgWeather.color = new Color(255f, 255f, 255f, 255f);
-                        weatherCode = "2";
                     } else if (weatherCode == "3") {
                         imgWeather.texture = Resources.Load<Texture2D>("Image/Weather/snow");
                         imgWeather.color = new Color(255f, 255f, 255f, 255f);
-                        weatherCode = "3";
                     } else if (weatherCode == "4") {
                         imgWeather.texture = Resources.Load<Texture2D>("Image/Weather/sand");
                         imgWeather.color = new Color(255f, 255f, 255f, 255f);
-                        weatherCode = "4";
                     } else if (weatherCode == "5") {
                         imgWeather.texture = Resources.Load<Texture2D>("Image/Weather/wind");
                         imgWeather.color = new Color(255f, 255f, 255f, 255f);
-                        weatherCode = "5";
                     }
 
                     // Rain, snow, sand and wind each get a particle effect parented to the camera
                     // so the effect follows the view, while sun and code 6 get none.
                     switch (weatherCode) {
                         case "2":
-                            GameObject goRain = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/particleRain"), Camera.main.transform);
+                            GameObject goRain = Instantiate((GameObject)Resources.Load("Prefabs/particleRain"), Camera.main.transform);
                             particle = goRain.GetComponent<ParticleSystem>();
                             break;
                         case "3":
-                            GameObject goSnow = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/particleSnow"), Camera.main.transform);
+                            GameObject goSnow = Instantiate((GameObject)Resources.Load("Prefabs/particleSnow"), Camera.main.transform);
                             // This reads the ParticleSystem on this object, so the scene object
                             // must carry one or the call fails before the effect is stored.
                             ParticleSystem.MainModule mainSnow = gameObject.GetComponent<ParticleSystem>().main;
                             particle = goSnow.GetComponent<ParticleSystem>();
                             break;
                         case "4":
-                            GameObject goSand = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/particleSand"), Camera.main.transform);
+                            GameObject goSand = Instantiate((GameObject)Resources.Load("Prefabs/particleSand"), Camera.main.transform);
                             ParticleSystem.MainModule mainSand = gameObject.GetComponent<ParticleSystem>().main;
                             particle = goSand.GetComponent<ParticleSystem>();
                             particle.name = "particleSand";
                             break;
                         case "5":
-                            GameObject goWind = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/particleWind"), Camera.main.transform);
+                            GameObject goWind = Instantiate((GameObject)Resources.Load("Prefabs/particleWind"), Camera.main.transform);
                             ParticleSystem.MainModule mainWind = gameObject.GetComponent<ParticleSystem>().main;
                             particle = goWind.GetComponent<ParticleSystem>();
                             particle.name = "particleWind";
@@ -168,7 +162,7 @@ public class scrStageBattle : MonoBehaviour {
 
                     // The single enemy spawns at x = 10, and the team spawns near x = 100, so the
                     // two sides start far apart.
-                    EnemyBattleObj = (GameObject)Instantiate(preCreature, new Vector3(10f, 0f, 1f), new Quaternion());
+                    EnemyBattleObj = Instantiate(preCreature, new Vector3(10f, 0f, 1f), new Quaternion());
                     EnemyBattleObj.tag = "Enemy";
                     EnemyBattleObj.layer = 11;
                     _clsUtill.BindSpriteCreature(EnemyBattleObj, drEnemy["CREATUREIMGINDEX"].ToString(), drEnemy["CREATUREGROUPCODE"].ToString(), -1f);
@@ -243,7 +237,7 @@ public class scrStageBattle : MonoBehaviour {
 
                         // Each team member spawns 0.5 units left of the previous one, so row 0 is
                         // at x = 100 and row 2 is at x = 99.
-                        EnemyBattleObj = (GameObject)Instantiate(preCreature, new Vector3(100f + -0.5f * float.Parse(nRow.ToString()), 0f), new Quaternion());
+                        EnemyBattleObj = Instantiate(preCreature, new Vector3(100f + -0.5f * nRow, 0f), new Quaternion());
                         EnemyBattleObj.tag = "Player";
                         EnemyBattleObj.layer = 8;
                         _clsUtill.BindSpriteCreature(EnemyBattleObj, drPlayer["CREATUREIMGINDEX"].ToString(), drPlayer["CREATUREGROUPCODE"].ToString(), 1f);
