@@ -60,30 +60,30 @@ public class scrCheck : UnityEngine.MonoBehaviour
 			for (int i = 0; i < dataSet.Tables[0].Rows.Count; i++)
 			{
 				System.Data.DataRow dataRow = dataSet.Tables[0].Rows[i];
-				UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(preCheck);
-				scrPreQeust component = gameObject.GetComponent<scrPreQeust>();
-				component.drInfo = dataRow;
+				UnityEngine.GameObject clone = UnityEngine.Object.Instantiate(preCheck);
+				scrPreQeust pm = clone.GetComponent<scrPreQeust>();
+				pm.drInfo = dataRow;
 				// The server text holds a literal backslash-r-backslash-n sequence, which is
 				// turned into a real line break here.
-				component.txtQuestDesc.text = dataRow["CHECKNAME"].ToString().Replace("\\r\\n", "\r\n");
-				component.txtRewardCount.text = dataRow["INFO_VALUE"].ToString();
-				component.txtRewardItemName.text = dataRow["ITEMNAME"].ToString();
-				_clsUtill.BindItemImage(component.imgRewardItem,dataRow["INFO_TYPE"].ToString(), dataRow["INFO_KEY"].ToString(), dataRow["ITEMIMAGEINDEX"].ToString());
+				pm.txtQuestDesc.text = dataRow["CHECKNAME"].ToString().Replace("\\r\\n", "\r\n");
+				pm.txtRewardCount.text = dataRow["INFO_VALUE"].ToString();
+				pm.txtRewardItemName.text = dataRow["ITEMNAME"].ToString();
+				_clsUtill.BindItemImage(pm.imgRewardItem,dataRow["INFO_TYPE"].ToString(), dataRow["INFO_KEY"].ToString(), dataRow["ITEMIMAGEINDEX"].ToString());
 				// A row whose RECEIVEFLAG is "Y" is greyed out, but its button is still governed
 				// separately by TODAY_RECEIVEFLAG.
 				if (dataRow["RECEIVEFLAG"].ToString() == "Y")
 				{
-					gameObject.GetComponent<UnityEngine.UI.Image>().color = UnityEngine.Color.gray;
+					clone.GetComponent<UnityEngine.UI.Image>().color = UnityEngine.Color.gray;
 				}
 				if (dataRow["TODAY_RECEIVEFLAG"].ToString() == "Y")
 				{
-					component.btnComplete.gameObject.SetActive(true);
+					pm.btnComplete.gameObject.SetActive(true);
 				}
 				else
 				{
-					component.btnComplete.gameObject.SetActive(false);
+					pm.btnComplete.gameObject.SetActive(false);
 				}
-				gameObject.transform.SetParent(CheckContent);
+				clone.transform.SetParent(CheckContent);
 			}
 		}
 	}

@@ -54,13 +54,13 @@ public class scrCohesionPopup : MonoBehaviour
 
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
-                GameObject goTraceObject = Instantiate(preItem);
-                scrPreItem scrTrace = goTraceObject.GetComponent<scrPreItem>();
-                scrTrace.drInfo = ds.Tables[0].Rows[i];
+                GameObject goPreItem = Instantiate(preItem);
+                scrPreItem scrPreItem = goPreItem.GetComponent<scrPreItem>();
+                scrPreItem.drInfo = ds.Tables[0].Rows[i];
                 string ImageKey = ds.Tables[0].Rows[i]["ITEMIMAGEINDEX"].ToString();
-                scrTrace.txtItemCount.text = ds.Tables[0].Rows[i]["INFO_VALUE"].ToString();
-                scrTrace.btnItem.transform.Find("imgItem").GetComponent<RawImage>().texture = Resources.Load("Image/Item/" + ImageKey, typeof(Texture)) as Texture;
-                goTraceObject.transform.SetParent(ItemContent);
+                scrPreItem.txtItemCount.text = ds.Tables[0].Rows[i]["INFO_VALUE"].ToString();
+                scrPreItem.btnItem.transform.Find("imgItem").GetComponent<RawImage>().texture = Resources.Load("Image/Item/" + ImageKey, typeof(Texture)) as Texture;
+                goPreItem.transform.SetParent(ItemContent);
             }
         }
     }

@@ -86,7 +86,7 @@ public class scrCreature : UnityEngine.MonoBehaviour {
 			for (int i = 0; i < DS_USERCREATURELIST.Tables[0].Rows.Count; i++)
 			{
 				System.Data.DataRow drUserCreature = DS_USERCREATURELIST.Tables[0].Rows[i];
-				UnityEngine.GameObject goUserCreature = UnityEngine.Object.Instantiate(preCreature) as UnityEngine.GameObject;
+				UnityEngine.GameObject goUserCreature = UnityEngine.Object.Instantiate(preCreature);
 
 				_clsUtill.BindIconCreature(goUserCreature, drUserCreature);
 
@@ -240,19 +240,19 @@ public class scrCreature : UnityEngine.MonoBehaviour {
 	/// </summary>
 	private void MessageBoxGeneEvoYes()
 	{
-		System.Data.DataSet DS_DIVISIONRESULT = null;
-		DS_DIVISIONRESULT = _clsDb.CallProcedure("SP_ucFrmCreature_UPDATE_UserItemEvo", "@PS_USERID|" + clsVar.strUserId, "@PI_CREATURENO|" + drSelectCreature["CREATURENO"]);
+		System.Data.DataSet DS_GENEEVORESULT = null;
+		DS_GENEEVORESULT = _clsDb.CallProcedure("SP_ucFrmCreature_UPDATE_UserItemEvo", "@PS_USERID|" + clsVar.strUserId, "@PI_CREATURENO|" + drSelectCreature["CREATURENO"]);
 		
-		if (DS_DIVISIONRESULT != null && DS_DIVISIONRESULT.Tables.Count > 0 && DS_DIVISIONRESULT.Tables[0].Rows.Count > 0)
+		if (DS_GENEEVORESULT != null && DS_GENEEVORESULT.Tables.Count > 0 && DS_GENEEVORESULT.Tables[0].Rows.Count > 0)
 		{
-			if (DS_DIVISIONRESULT.Tables[0].Rows[0]["RTN_CODE"].ToString() != "@OK")
+			if (DS_GENEEVORESULT.Tables[0].Rows[0]["RTN_CODE"].ToString() != "@OK")
 			{
-				DisplayManager.DisplayMessage("크리처 진화 실패\r\n" + DS_DIVISIONRESULT.Tables[0].Rows[0]["RTN_MSG"].ToString());
+				DisplayManager.DisplayMessage("크리처 진화 실패\r\n" + DS_GENEEVORESULT.Tables[0].Rows[0]["RTN_MSG"].ToString());
 			}
 			else
 			{
 				scrSpritePopup.strPopType = "GENEEVO";
-				scrSpritePopup.DataInfo = DS_DIVISIONRESULT.Tables[0].Rows[0];
+				scrSpritePopup.DataInfo = DS_GENEEVORESULT.Tables[0].Rows[0];
 				scrSpritePopup.strExScene = "scCreature";
 				SceneManager.LoadScene("scSpritePopup");
 			}

@@ -126,7 +126,7 @@ public class scrDex : UnityEngine.MonoBehaviour {
 
 		for (int i = 0; i < drArrayCreatureIndex.Length; i++)
 		{
-			UnityEngine.GameObject goDexCreature = UnityEngine.Object.Instantiate(preDexCreature) as UnityEngine.GameObject;
+			UnityEngine.GameObject goDexCreature = UnityEngine.Object.Instantiate(preDexCreature);
 
 			_clsUtill.BindIconCreature(goDexCreature, drArrayCreatureIndex[i]);
 

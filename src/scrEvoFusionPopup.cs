@@ -66,39 +66,39 @@ public class scrEvoFusionPopup : MonoBehaviour
 
                 DataRow drPlayer = ds.Tables[0].Rows[i];
 
-                GameObject goTraceObject = Instantiate(preDexCreature);
-                scrPreDexCreature scrTrace = goTraceObject.GetComponent<scrPreDexCreature>();
-                scrTrace.drInfo = drPlayer;
+                GameObject goDexCreature = Instantiate(preDexCreature);
+                scrPreDexCreature scrDexCreature = goDexCreature.GetComponent<scrPreDexCreature>();
+                scrDexCreature.drInfo = drPlayer;
                 string ImageKey = drPlayer["CREATUREIMGINDEX"].ToString();
                 string strGrade = drPlayer["GRADE"].ToString();
-                string stAssetrPath = "Image/Creature/" + ImageKey;
+                string strPath = "Image/Creature/" + ImageKey;
 
-                Sprite[] datas = Resources.LoadAll<Sprite>(stAssetrPath);
+                Sprite[] datas = Resources.LoadAll<Sprite>(strPath);
 
-                scrTrace.btnDexCreature.transform.Find("imgCreature").GetComponent<Image>().sprite = datas[0];
+                scrDexCreature.btnDexCreature.transform.Find("imgCreature").GetComponent<Image>().sprite = datas[0];
 
                 if (strGrade == "2")
                 {
-                    scrTrace.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = Color.cyan;
+                    scrDexCreature.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = Color.cyan;
                 }
                 else if (strGrade == "3")
                 {
-                    scrTrace.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = new Color(120f / 255f, 43f / 255f, 144f / 255f);
+                    scrDexCreature.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = new Color(120f / 255f, 43f / 255f, 144f / 255f);
                 }
                 else if (strGrade == "4")
                 {
-                    scrTrace.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = new Color(255f / 255f, 127f / 255f, 0f / 255f);
+                    scrDexCreature.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = new Color(255f / 255f, 127f / 255f, 0f / 255f);
                 }
                 else if (strGrade == "5")
                 {
-                    scrTrace.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = Color.red;
+                    scrDexCreature.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = Color.red;
                 }
                 else
                 {
-                    scrTrace.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = Color.white;
+                    scrDexCreature.btnDexCreature.transform.Find("imgBack").GetComponent<RawImage>().color = Color.white;
                 }
 
-                goTraceObject.transform.SetParent(CreatureContent);
+                goDexCreature.transform.SetParent(CreatureContent);
             }
         }
     }

@@ -54,7 +54,7 @@ public class scrFind : MonoBehaviour
         {
 			for (int nIndex = 0; nIndex < dsBaseMap.Tables[0].Rows.Count; nIndex++)
 			{
-				GameObject goPreFind = Instantiate(preFind) as GameObject;
+				GameObject goPreFind = Instantiate(preFind);
 				scrPreFind scrPreFind = goPreFind.GetComponent<scrPreFind> ();
 				scrPreFind.name = dsBaseMap.Tables[0].Rows [nIndex] ["MAPCODE"].ToString ();
 				scrPreFind.imgFind.texture=Resources.Load<Texture2D> ("Image/Map/" + dsBaseMap.Tables [0].Rows [nIndex] ["MAPIMAGEINDEX"].ToString ());

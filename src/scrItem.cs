@@ -40,7 +40,7 @@ public class scrItem : MonoBehaviour
         {
             for (int nIndex = 0; nIndex < dsItem.Tables[0].Rows.Count; nIndex++)
             {
-                GameObject goPreItem = Instantiate(preItem) as GameObject;
+                GameObject goPreItem = Instantiate(preItem);
                 scrPreItem scrPreItem = goPreItem.GetComponent<scrPreItem>();
                 //scrPreItem → Item띄우기 소스
                 //scrItem → Item내용 소스

@@ -233,7 +233,7 @@ public class scrMain : MonoBehaviour
         }
         else
         {
-            DataSet dl = _clsDb.CallProcedure("SP_ucFrmMain_INSERT_Chat", new string[] { "@PS_USERID|" + clsVar.strUserId, "@PS_CHATCONTENTS|" + inputChat.text});
+            _clsDb.CallProcedure("SP_ucFrmMain_INSERT_Chat", new string[] { "@PS_USERID|" + clsVar.strUserId, "@PS_CHATCONTENTS|" + inputChat.text});
         }
 
         inputChat.text = string.Empty;
